@@ -11,7 +11,7 @@ namespace PixelEngine {
         EGamePadAxis gamePadAxis;
         bool includeDPad;
 
-        public GamePadAxis (EGamePad gamePad, EGamePadAxis gamePadAxis, bool includeDPad) {
+        public GamePadAxis (EGamePad gamePad, EGamePadAxis gamePadAxis, bool includeDPad = false) {
             this.gamePad = gamePad;
             this.gamePadAxis = gamePadAxis;
             this.includeDPad = includeDPad;

@@ -1,5 +1,6 @@
 using PixelEngine;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace PixelEngine
 {

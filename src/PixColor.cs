@@ -196,7 +196,7 @@ namespace PixelEngine
         /// <param name="g">The green value</param>
         /// <param name="b">The blue value</param>
         public PixColor(byte r, byte g, byte b)
-            : this(r, g, b, 255)
+            : this(r, g, b, (byte)255)
         {
         }
 

@@ -19,7 +19,7 @@ namespace PixelEngine
 
         public Boolean IsPlaying
         {
-            get { return instance.IsPlaying();}
+            get { return instance.State == SoundState.Playing;}
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Text;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using PixelEngine;
 
 namespace PixelEngine

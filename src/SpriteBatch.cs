@@ -5,6 +5,7 @@ using UnityEngine;
 using Color = UnityEngine.Color;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
+using SpriteEffects = Microsoft.Xna.Framework.Graphics.SpriteEffects;
 
 public class SpriteBatch
 {

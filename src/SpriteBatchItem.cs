@@ -7,7 +7,7 @@ class SpriteBatchItem : IInitializable
 	public PixImage Image { get; set; }
 	public float Depth { get; set; }
 	public Color32 Color;
-	public Microsoft.Xna.Framework.SpriteEffects SpriteEffects;
+	public Microsoft.Xna.Framework.Graphics.SpriteEffects SpriteEffects;
 
 	public Vector2[] UVs = new Vector2[4];
 	public Vector3[] Vertices = new Vector3[4];
