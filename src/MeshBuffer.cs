@@ -22,20 +22,21 @@ public partial class MeshBuffer
         // longer match what is returned.
         if (size > currentSize)
         {
-            ChangeArraySize(mainBuffer.Vertices, currentSize * 4);
-            ChangeArraySize(mainBuffer.UVs, currentSize * 4);
-            ChangeArraySize(mainBuffer.Colors, currentSize * 4);
-            ChangeArraySize(mainBuffer.Triangles, currentSize * 6);
+            ChangeArraySize(ref mainBuffer.Vertices, currentSize * 4);
+            ChangeArraySize(ref mainBuffer.UVs, currentSize * 4);
+            ChangeArraySize(ref mainBuffer.Colors, currentSize * 4);
+            ChangeArraySize(ref mainBuffer.Triangles, currentSize * 6);
 
             mainBuffer = new MeshBuffer(size);
             currentSize = size;
         }
         else
         {
-            ChangeArraySize(mainBuffer.Vertices, size * 4);
-            ChangeArraySize(mainBuffer.UVs, size * 4);
-            ChangeArraySize(mainBuffer.Colors, size * 4);
-            ChangeArraySize(mainBuffer.Triangles, size * 6);
+            ChangeArraySize(ref mainBuffer.Vertices, size * 4);
+            ChangeArraySize(ref mainBuffer.UVs, size * 4);
+            ChangeArraySize(ref mainBuffer.Colors, size * 4);
+            if (ChangeArraySize(ref mainBuffer.Triangles, size * 6))
+                mainBuffer.FillTriangles();
         }
 
         return mainBuffer;
@@ -61,6 +62,17 @@ public partial class MeshBuffer
         Colors = new Color32[size * 4];
         Triangles = new int[size * 6];
         FillTriangles();
+    }
+
+    /// <summary>
+    /// Resizes the array to exactly newLength (Array.Resize keeps the front); true if it changed.
+    /// </summary>
+    static bool ChangeArraySize<T>(ref T[] array, int newLength)
+    {
+        if (array.Length == newLength)
+            return false;
+        System.Array.Resize(ref array, newLength);
+        return true;
     }
 
     public void FillTriangles()

@@ -22,6 +22,8 @@ namespace PixelEngine {
 				Image = PixGame.Instance.GetImage(textureName),
 				Depth = 0,
 				DrawAbsolute = true,
+				Color = color,
+				Scale = scale,
 			};
 			crosshairTexture.SetScene(PixGame.Instance.UIScene);
 		}

@@ -890,7 +890,7 @@ namespace PixelEngine
 				AppStore.LeaderboardInterface.Update(secondsElapsed);
 			
 			if (MouseCursor != null) // MouseCursor could use MouseHandler instead of InputManager, I think
-				MouseCursor.Update(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y);
+				MouseCursor.Update(UnityEngine.Input.mousePosition.x / ScreenScale, ScreenHeight - UnityEngine.Input.mousePosition.y / ScreenScale);
 			if (transitionGameState != null)
 			{
 				if (!transitionGameState.UpdateTransitionInternal(secondsElapsed))

@@ -128,6 +128,8 @@ namespace PixelEngine
 			gameHost.DrawLayer = PixGame2DLayers.Overlay;
 			gameHost.BeginDrawImages (false);
 			userInterface.Draw ();
+			if (MouseCursor != null)
+				MouseCursor.Draw ();
 			gameHost.EndDrawImages ();
 		}
 

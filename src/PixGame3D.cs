@@ -149,6 +149,8 @@ namespace PixelEngine
 			gameHost.DrawLayer = PixGame3DLayers.Overlay;
 			gameHost.BeginDrawImages (false);
 			Draw2D ();
+			if (MouseCursor != null)
+				MouseCursor.Draw ();
 			gameHost.EndDrawImages ();
 		}
 
@@ -170,7 +172,7 @@ namespace PixelEngine
 		public virtual void DrawImages ()
 		{
 			// 2D scene is not a game object, so it needs to be hanled here
-			if (Scene is PixPixelScene) {
+			if (Scene is PixPixelScene && !(Scene is Pix3DScene)) {
 				Scene.Draw (); 
 			}
 

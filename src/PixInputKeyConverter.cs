@@ -58,7 +58,7 @@ namespace PixelEngine {
                     keyCode = UnityEngine.KeyCode.End;
                     break;
                 case PixInputKey.Home:
-                    keyCode = UnityEngine.KeyCode.Menu;
+                    keyCode = UnityEngine.KeyCode.Home;
                     break;
                 case PixInputKey.Left:
                     keyCode = UnityEngine.KeyCode.LeftArrow;

@@ -1,0 +1,11 @@
+namespace PixelEngine
+{
+	/// <summary>
+	/// Which stick a GamePadAxis reads.
+	/// </summary>
+	public enum EGamePad
+	{
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,134 @@
+// Stands in for the Unity engine: game objects and the components attached to them
+// (Object, GameObject, Component, Behaviour, MonoBehaviour, Transform, Renderer, MeshRenderer,
+// MeshFilter). A game object keeps the components added to it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Base of everything the engine holds or loads.
+    /// </summary>
+    public class Object
+    {
+        /// <summary>
+        /// The object's name; a loaded asset is named after its file.
+        /// </summary>
+        public string name { get; set; }
+    }
+
+    /// <summary>
+    /// A thing in the scene that holds components.
+    /// </summary>
+    public class GameObject : Object
+    {
+        private readonly List<Component> components = new List<Component>();
+
+        public GameObject()
+            : this("GameObject")
+        {
+        }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            transform = new Transform { gameObject = this };
+            components.Add(transform);
+        }
+
+        /// <summary>
+        /// The object's position in the scene.
+        /// </summary>
+        public Transform transform { get; }
+
+        /// <summary>
+        /// Creates a component of type T, attaches it to this object and returns it.
+        /// </summary>
+        public T AddComponent<T>() where T : Component, new()
+        {
+            T component = new T { gameObject = this };
+            components.Add(component);
+            return component;
+        }
+
+        /// <summary>
+        /// The first attached component of type T, or null when there is none.
+        /// </summary>
+        public T GetComponent<T>()
+        {
+            foreach (Component component in components)
+            {
+                if (component is T found)
+                {
+                    return found;
+                }
+            }
+            return default;
+        }
+    }
+
+    /// <summary>
+    /// A part attached to a game object.
+    /// </summary>
+    public class Component : Object
+    {
+        /// <summary>
+        /// The game object this component is attached to.
+        /// </summary>
+        public GameObject gameObject { get; internal set; }
+
+        /// <summary>
+        /// The transform of the game object this component is attached to.
+        /// </summary>
+        public Transform transform => gameObject.transform;
+    }
+
+    /// <summary>
+    /// A component that can be enabled.
+    /// </summary>
+    public class Behaviour : Component
+    {
+    }
+
+    /// <summary>
+    /// Base of the scripts a game attaches to game objects.
+    /// </summary>
+    public class MonoBehaviour : Behaviour
+    {
+    }
+
+    /// <summary>
+    /// Where a game object is.
+    /// </summary>
+    public class Transform : Component
+    {
+        public Vector3 position { get; set; }
+    }
+
+    /// <summary>
+    /// Draws a game object with a material.
+    /// </summary>
+    public class Renderer : Component
+    {
+        public Material material { get; set; }
+    }
+
+    /// <summary>
+    /// Draws the mesh of the game object's MeshFilter.
+    /// </summary>
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    /// <summary>
+    /// Holds the mesh a game object shows.
+    /// </summary>
+    public class MeshFilter : Component
+    {
+        private Mesh ownMesh;
+
+        /// <summary>
+        /// This filter's own mesh, made on first use.
+        /// </summary>
+        public Mesh mesh => ownMesh ??= new Mesh();
+    }
+}
