@@ -116,7 +116,11 @@ namespace PixelEngine
             sequences[sequence.Name] = sequence;
 
             //If there's no sequence playing, play whatever they just added!
-            if (currentSequence == null) currentSequence = sequence;
+            if (currentSequence == null)
+            {
+                currentSequence = sequence;
+                UpdateSprite();
+            }
         }
 
         /// <summary>

@@ -211,10 +211,11 @@ namespace PixelEngine
                 // A-Z, a-z, 0-9, then symbols.
                 rowHeight = 8;
 
-                // NOTE: rectangle outside of region.
+                // Characters without a cell of their own take the bottom-right cell, outside the
+                // letters and digits.
                 for (i = 0; i < numGlyphs; i++)
                 {
-                    glyphs[i] = new Rectangle(height - 8, width - 8, 8, 8);
+                    glyphs[i] = new Rectangle(width - 8, height - 8, 8, 8);
                 }
 
                 // The grid layout uses 8 by 8 cells. Upper and lower case letters share the same

@@ -610,8 +610,10 @@ namespace PixelEngine
 
 		public PixSoundInstance StartSound(string soundName, bool loop, float volume, float pitch, float pan)
 		{
-			// The volume, pitch and pan arguments are not applied to the instance.
 			PixSoundInstance instance = sounds[soundName].CreateInstance();
+			instance.SetVolume(volume);
+			instance.instance.Pitch = pitch;
+			instance.instance.Pan = pan;
 			instance.Play(loop);
 			return instance;
 		}
@@ -650,13 +652,15 @@ namespace PixelEngine
 			musicToPlay = musicName;
 			if (backgroundMusic == null)
 			{
+				// Nothing plays, so there is nothing to fade out.
+				musicFadeOutSeconds = 0;
 				FadeMusicIn();
 				return true;
 			}
 			// With no fade-out, the old track is cut and the new one starts immediately.
 			if (musicFadeOutSeconds == 0)
 			{
-				StopBackgroundMusic();
+				StopBackgroundMusic(false);
 				FadeMusicIn();
 				return true;
 			}
@@ -914,12 +918,7 @@ namespace PixelEngine
 						musicFadeOutSeconds = 0;
 						backgroundMusic.Stop();
 						backgroundMusic = null;
-						// The next track starts only when a fade-in time was given. With fadeIn 0
-						// after a fade-out, nothing follows and the music stays off.
-						if (musicFadeInSeconds > 0)
-						{
-							FadeMusicIn();
-						}
+						FadeMusicIn();
 					}
 					else
 					{
@@ -1022,9 +1021,12 @@ namespace PixelEngine
 						loadTimer.Reset();
 						loadTimer.Start();
 						GameHost.ClearScreen(PixColor.Black);
+						// Loading holds up the frame, so the indicator goes to Unity at once.
+						SpriteBatch.Reset();
 						GameHost.BeginDrawImages(false);
 						Scene.DrawTextAbsolute(loadingSB, DefaultFont, loadX, loadY, 0, PixColor.White, 1);
 						GameHost.EndDrawImages();
+						SpriteBatch.DrawAll();
 						numDots++;
 						if (numDots > 3)
 						{

@@ -27,9 +27,9 @@ namespace PixelEngine
         private GamePadManager gamePadManager;
         /// <summary>
         /// Time since the last tap. HandleTouch compares it with 0.25 s to tell a double tap from a
-        /// single tap.
+        /// single tap; before the first tap it is as if the last were long ago.
         /// </summary>
-        private float secondsSinceLastTap = 0f;
+        private float secondsSinceLastTap = float.MaxValue;
         private bool useControllerAsPrimaryInput = false;
         private bool haveCheckedController = false;
         private Dictionary<Buttons, PixImage> buttonImages = new Dictionary<Buttons, PixImage>();
@@ -516,6 +516,7 @@ namespace PixelEngine
                 status.LastSecondsElapsed = PixGame.Instance.SecondsElapsed;
                 status.TotalSecondsElapsed += status.LastSecondsElapsed;
                 ++status.NumSamples;
+                status.SecondsSinceLastVelocitySample += status.LastSecondsElapsed;
 
                 // Velocity is sampled every 4th event to smooth out jitter. A release before 4
                 // samples still gets one sample, so very short flicks have a velocity. Example: a
@@ -533,12 +534,6 @@ namespace PixelEngine
 
                     status.PositionOfLastVelocitySample = pixTouch.Position;
                     status.SecondsSinceLastVelocitySample = 0f;
-                }
-                else
-                {
-                    // This happens after the time check, so the time from the sampling frame
-                    // itself is not included in the next interval.
-                    status.SecondsSinceLastVelocitySample += status.LastSecondsElapsed;
                 }
 
                 float distFromStart = Vector2.Distance(status.StartPosition, pixTouch.Position);

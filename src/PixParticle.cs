@@ -19,10 +19,9 @@ namespace PixelEngine
         {
             get
             {
-                // Fades linearly over the Type's Duration and is clamped to 0. A Type with no
-                // duration stays fully opaque. This uses Type.Duration, not the particle's own
-                // Duration.
-                return Type.Duration > 0f ? Math.Max(1f - elapsed / Type.Duration, 0f) : 1f;
+                // Fades linearly over the particle's own Duration, clamped to 0, when its Type
+                // fades. A particle with no duration stays fully opaque.
+                return Type.Fade && Duration > 0f ? Math.Max(1f - elapsed / Duration, 0f) : 1f;
             }
         }
         public PixColor Color;

@@ -190,11 +190,10 @@ namespace PixelEngine {
 		public override bool UpdateParticle(PixParticle particle, float secondsElapsed) {
 			float lerp = Math.Min(particle.Elapsed / this.implodeSeconds, this.minDisplacementLerp);
 
-			// The start point is (DX - CenterX) * StartScale, which is relative to the center and
-			// not offset back by it; with the default StartScale of 0 every particle starts at the
-			// origin.
-			particle.X = PixUtil.Lerp((particle.DX - centerX) * startScale, particle.DX, lerp);
-			particle.Y = PixUtil.Lerp((particle.DY - centerY) * startScale, particle.DY, lerp);
+			// The start point is the anchor's offset from the center times StartScale; with the
+			// default StartScale of 0 every particle starts at the center.
+			particle.X = PixUtil.Lerp(centerX + (particle.DX - centerX) * startScale, particle.DX, lerp);
+			particle.Y = PixUtil.Lerp(centerY + (particle.DY - centerY) * startScale, particle.DY, lerp);
 
 			return true;
 		}

@@ -166,7 +166,9 @@ namespace PixelEngine
                             dragImage = null;
                         break;
                     case EPixTouchState.Invalid:
+                        dragInitiator.HandleDragCancelled(dragObject);
                         dragObject = null;
+                        dragImage = null;
                         break;
                 }
                 // Touches belonging to the drag are always reported as handled.

@@ -188,12 +188,12 @@ namespace PixelEngine
         /// <returns>True if the circle intersects the mask, false otherwise.</returns>
         public static bool CircleIntersectsPixels(float circleX, float circleY, float radius, Rectangle rectangle, PixMask mask)
         {
-            // The scan square is the circle's bounds clipped to the rectangle. The (int) casts
-            // truncate toward zero, and Bottom and Right stay exclusive.
-            int top = Math.Max((int)(circleY - radius), rectangle.Top);
-            int bottom = Math.Min((int)(circleY + radius), rectangle.Bottom);
-            int left = Math.Max((int)(circleX - radius), rectangle.Left);
-            int right = Math.Min((int)(circleX + radius), rectangle.Right);
+            // The scan square is the circle's bounds, widened to whole pixels, clipped to the
+            // rectangle; Bottom and Right stay exclusive.
+            int top = Math.Max((int)Math.Floor(circleY - radius), rectangle.Top);
+            int bottom = Math.Min((int)Math.Ceiling(circleY + radius), rectangle.Bottom);
+            int left = Math.Max((int)Math.Floor(circleX - radius), rectangle.Left);
+            int right = Math.Min((int)Math.Ceiling(circleX + radius), rectangle.Right);
 
             // Loop the pixels in the intersection rectangle.
             for (int y = top; y < bottom; y++)
@@ -383,10 +383,10 @@ namespace PixelEngine
             centerX = 0;
             centerY = 0;
             int numPixels = 0;
-            int top = Math.Max((int)(circleY - radius), rectangle.Top);
-            int bottom = Math.Min((int)(circleY + radius), rectangle.Bottom);
-            int left = Math.Max((int)(circleX - radius), rectangle.Left);
-            int right = Math.Min((int)(circleX + radius), rectangle.Right);
+            int top = Math.Max((int)Math.Floor(circleY - radius), rectangle.Top);
+            int bottom = Math.Min((int)Math.Ceiling(circleY + radius), rectangle.Bottom);
+            int left = Math.Max((int)Math.Floor(circleX - radius), rectangle.Left);
+            int right = Math.Min((int)Math.Ceiling(circleX + radius), rectangle.Right);
 
             for (int y = top; y < bottom; y++)
             {

@@ -85,8 +85,9 @@ namespace PixelEngine
 
 
         /// <summary>
-        /// Raw touch state, set by touches and SetPressed. Pressed is the state that is shown, and
-        /// for toggle buttons it is the toggle state.
+        /// Raw touch state, set by touches and SetPressed and cleared after each draw, so a touch
+        /// sets it again every frame. Pressed is the state that is shown, and for toggle buttons it
+        /// is the toggle state.
         /// </summary>
         private bool isPressed;
         private bool inInitialRepeat;
@@ -294,6 +295,7 @@ namespace PixelEngine
             {
                 gotInitialPress = false;
             }
+            isPressed = false;
 
             if (!Pressed)
             {

@@ -117,16 +117,16 @@ namespace PixelEngine
 		}
 
 		/// <summary>
-		/// Points the orthographic main camera at 0..ScreenWidth by 0..ScreenHeight. It stands 10
-		/// units back, so sprites from depth 0 to the far end of SpriteBatch's depth range lie
-		/// between its clip planes.
+		/// Points the orthographic main camera at 0..ScreenWidth by 0..ScreenHeight. It stands 5
+		/// units back, so sprites from z 0 (unsorted) to z 990 (depth 1 in SpriteBatch's range)
+		/// lie between its clip planes, 0.3 and 1000 units ahead.
 		/// </summary>
 		public void UpdateSpriteTransform()
 		{
 			Camera camera = Camera.main;
 			camera.orthographic = true;
 			camera.orthographicSize = PixGame.Instance.ScreenHeight / 2f;
-			camera.transform.position = new Vector3(PixGame.Instance.ScreenWidth / 2f, PixGame.Instance.ScreenHeight / 2f, -10);
+			camera.transform.position = new Vector3(PixGame.Instance.ScreenWidth / 2f, PixGame.Instance.ScreenHeight / 2f, -5);
 		}
 
 		public void ResizeScreen(int newWidth, int newHeight)
