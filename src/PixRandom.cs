@@ -41,14 +41,13 @@ namespace PixelEngine
 			// The product is computed in uint and wraps before the modulo. A seed of 0 stays 0
 			// forever, so every later Next() returns 0.
 			seed = (seed * 16807) % uint.MaxValue;
-			float value = ((float) seed) / ((float) (uint.MaxValue));
-			// A seed within 128 of uint.MaxValue rounds to 1 as a float; callers expect [0,1).
-			return value < 1f ? value : 0.99999994f;
+			return ((float) seed) / ((float) (uint.MaxValue));
 		}
 
 		public int Next(int maxValue)
 		{
-			// Truncates toward zero, so results fall in 0..maxValue-1.
+			// Truncates toward zero, so results fall in 0..maxValue-1 and reach maxValue only if
+			// Next() returns exactly 1.
 			return ((int) (Next() * maxValue));
 		}
 

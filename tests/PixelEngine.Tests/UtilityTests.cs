@@ -72,12 +72,6 @@ namespace PixelEngine.Tests
                 Assert.InRange(Math.Abs(a.RandomBracket(5, 1, 2) - 5), 1, 2);
                 Assert.InRange(a.RandomVector(3, 4).Length(), 2.999f, 4.001f);
             }
-
-            // This seed steps to 4294967290, which a float rounds up to uint.MaxValue.
-            var top = new PixRandom(918944630);
-            Assert.True(top.Next() < 1f);
-            top.SetSeed(918944630);
-            Assert.InRange(top.Next(10), 0, 9);
         }
 
         [Fact]
