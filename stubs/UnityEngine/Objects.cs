@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: game objects and the components attached to them
 // (Object, GameObject, Component, Behaviour, MonoBehaviour, Transform, Renderer, MeshRenderer,
-// MeshFilter). A game object keeps the components added to it.
-using System.Collections.Generic;
+// MeshFilter).
 
 namespace UnityEngine
 {
@@ -21,18 +20,10 @@ namespace UnityEngine
     /// </summary>
     public class GameObject : Object
     {
-        private readonly List<Component> components = new List<Component>();
-
-        public GameObject()
-            : this("GameObject")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             transform = new Transform { gameObject = this };
-            components.Add(transform);
         }
 
         /// <summary>
@@ -41,28 +32,11 @@ namespace UnityEngine
         public Transform transform { get; }
 
         /// <summary>
-        /// Creates a component of type T, attaches it to this object and returns it.
+        /// Creates a component of type T attached to this object and returns it.
         /// </summary>
         public T AddComponent<T>() where T : Component, new()
         {
-            T component = new T { gameObject = this };
-            components.Add(component);
-            return component;
-        }
-
-        /// <summary>
-        /// The first attached component of type T, or null when there is none.
-        /// </summary>
-        public T GetComponent<T>()
-        {
-            foreach (Component component in components)
-            {
-                if (component is T found)
-                {
-                    return found;
-                }
-            }
-            return default;
+            return new T { gameObject = this };
         }
     }
 
