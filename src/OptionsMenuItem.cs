@@ -193,10 +193,6 @@ namespace PixelEngine
             this.text2 = text2;
             this.invert = invert;
 
-            // The base constructor already adds valueText to this stack, so it is now in the list
-            // twice.
-            valueStack.Children.Add(valueText);
-
             UpdateBinding();
         }
 

@@ -227,10 +227,10 @@ namespace PixelEngine
 
         public void RandomizeFrameLocked()
         {
-            // Unlike RandomizeFrame, this does not refresh the sprite rectangle until the frame
-            // next changes.
             currentFrame = PixGame.Random.Next(currentSequence.Frames.Length);
             currentFloatFrame = currentFrame;
+
+            UpdateSprite();
         }
 
         //Incriments the frame once, adds it to the sprite subrectangle

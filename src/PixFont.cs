@@ -120,6 +120,7 @@ namespace PixelEngine
 
         public PixFont(PixColor[] data, int width, int height)
         {
+            fontImage = PixImage.FromColorData(data, width, height);
             this.data = data;
             this.width = width;
             this.height = height;

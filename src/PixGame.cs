@@ -395,6 +395,8 @@ namespace PixelEngine
 			currentGameState.Suspended = false;
 			if (startNew)
 				currentGameState.Start();
+			else
+				currentGameState.Resume();
 		}
 
 		public void PushGameState(String name)
@@ -521,7 +523,7 @@ namespace PixelEngine
 						foreach (ImageManifestSprite sprite in sheet.Sprites)
 						{
 							// The sprite shares the sheet's image and selects its area through the
-							// offsets. It is stored under its own name without namePrefix.
+							// offsets. It is stored under namePrefix and its own name.
 							PixImage image = new PixImage(sheetImage);
 							image.XOffset = sprite.XOffset;
 							image.YOffset = sprite.YOffset;
@@ -529,7 +531,7 @@ namespace PixelEngine
 							image.Height = sprite.Height;
 							image.SpriteWidth = sprite.SpriteWidth;
 							image.SpriteHeight = sprite.SpriteHeight;
-							images[sprite.ImageName] = image;
+							images[namePrefix + sprite.ImageName] = image;
 						}
 					}
 				}

@@ -57,8 +57,8 @@ namespace PixelEngine
 		{
 			var soundInstance = sounds [soundName].CreateInstance ();
 			if (soundInstance != null) {
-				soundInstance.Apply3D (position);
 				soundInstance.Play (false);
+				soundInstance.Apply3D (position);
 			}
 		}
 
@@ -66,8 +66,8 @@ namespace PixelEngine
 		{
 			var soundInstance = sounds [soundName].CreateInstance ();
 			if (soundInstance != null) {
-				soundInstance.Apply3D (position);
 				soundInstance.Play (loop);
+				soundInstance.Apply3D (position);
 			}
 			return soundInstance;
 		}

@@ -5,8 +5,8 @@ namespace PixelEngine
 	/// <summary>
 	/// One state of the game, such as a logo, a title or a level. PixGame starts and stops states,
 	/// updates the current one and lets it draw around the scene. A state left with a transition
-	/// is kept by PixGame after BeginTransition until UpdateTransitionInternal reports that
-	/// TransitionSeconds have passed.
+	/// is kept by PixGame after BeginTransition until UpdateTransitionInternal reports that the
+	/// TransitionSeconds of the state PixGame switched to have passed.
 	/// </summary>
 	public class PixGameState
 	{
@@ -29,6 +29,14 @@ namespace PixelEngine
 		}
 
 		public virtual void Stop()
+		{
+		}
+
+		/// <summary>
+		/// Called instead of Start when the state becomes current again without a restart, as
+		/// when PopGameState returns to a state that was suspended.
+		/// </summary>
+		public virtual void Resume()
 		{
 		}
 
@@ -58,12 +66,13 @@ namespace PixelEngine
 		}
 
 		/// <summary>
-		/// True while the transition has lasted less than TransitionSeconds.
+		/// True while the transition has lasted less than the current state's TransitionSeconds,
+		/// by which PixGame decided to keep this state.
 		/// </summary>
 		public bool UpdateTransitionInternal(float secondsElapsed)
 		{
 			transitionSecondsElapsed += secondsElapsed;
-			return transitionSecondsElapsed < TransitionSeconds;
+			return transitionSecondsElapsed < PixGame.Instance.CurrentGameState.TransitionSeconds;
 		}
 	}
 }

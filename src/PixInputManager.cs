@@ -91,6 +91,10 @@ namespace PixelEngine
 			AddMapping("Interrupt", new KeyMapping(PixInputKey.Enter, PixInputKey.Space, PixInputKey.X, PixInputKey.Escape));
 			AddMapping("Continue", new KeyMapping(PixInputKey.Enter, PixInputKey.Space, PixInputKey.X));
 			AddMapping("ContinueOrBack", new KeyMapping(PixInputKey.Enter, PixInputKey.Space, PixInputKey.X, PixInputKey.Back, PixInputKey.Escape));
+			AddMapping("Left", new KeyMapping(PixInputKey.Left));
+			AddMapping("Right", new KeyMapping(PixInputKey.Right));
+			AddMapping("Up", new KeyMapping(PixInputKey.Up));
+			AddMapping("Down", new KeyMapping(PixInputKey.Down));
 
             // Only the A, B, X and Y icons are set, and only on these stores. On other stores
             // GetInputImage returns null.

@@ -72,9 +72,7 @@ namespace PixelEngine
 		public Vector3 RandomVector3(float minLength, float maxLengh)
 		{
 			float length = minLength + Next() * (maxLengh - minLength);
-			// Draws its components from PixGame.Random, not from this instance, so a seeded
-			// PixRandom does not make this result reproducible.
-			Vector3 newVector = new Vector3(-0.5f) + new Vector3(PixGame.Random.Next(), PixGame.Random.Next(), PixGame.Random.Next());
+			Vector3 newVector = new Vector3(-0.5f) + new Vector3(Next(), Next(), Next());
 			newVector.Normalize();
 			return (newVector * length);
 		}

@@ -59,7 +59,11 @@ namespace PixelEngine
             instance.Volume = volume;
         }
 
+        /// <summary>
+        /// Places the sound at postion, heard from the origin; the instance must be playing.
+        /// </summary>
         public void Apply3D(Vector3 postion) {
+            instance.Apply3D(new AudioListener(), new AudioEmitter { Position = postion });
         }
 
     }

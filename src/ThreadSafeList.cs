@@ -221,7 +221,8 @@ namespace PixelEngine
                     node.Next.Previous = node.Previous;
                 }
 
-                nodePool.ReleaseObject(node);
+                // The node is not put back in the pool: an enumerator standing on it still walks
+                // on through its Next.
 
                 currentCount--;
             }

@@ -11,6 +11,14 @@ namespace PixelEngine
 		public override void Start()
 		{
 			base.Start();
+			Resume();
+		}
+
+		/// <summary>
+		/// Makes Element the root of the user interface and the element that takes its input.
+		/// </summary>
+		public override void Resume()
+		{
 			PixGame.Instance.UserInterface.RootUIElement = Element;
 			PixGame.Instance.UserInterface.ActiveInputUIElement = Element;
 		}

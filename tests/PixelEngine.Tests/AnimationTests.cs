@@ -102,6 +102,11 @@ namespace PixelEngine.Tests
             animation.IncrementFrame();
             Assert.Equal(1, CellOf(animation));
             Assert.Equal(3, switches);
+
+            // A frame picked at random shows at once; this seed picks the second.
+            PixGame.Random = new PixRandom(100000);
+            animation.RandomizeFrameLocked();
+            Assert.Equal(2, CellOf(animation));
         }
 
         [Fact]

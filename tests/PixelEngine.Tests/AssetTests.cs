@@ -77,6 +77,10 @@ namespace PixelEngine.Tests
                 Assert.Same(sheet.Texture, corner.Texture);
                 Assert.Equal((2, 1, 3, 4, 3), (corner.XOffset, corner.YOffset, corner.Width, corner.Height, corner.SpriteWidth));
                 Assert.True(game.RequireReadableImages);
+                // A second manifest under a prefix keeps its sprites apart.
+                game.LoadImageManifest(manifest, "ui/");
+                Assert.Same(game.GetImage("ui/PopupOutlineNinePatch").Texture, game.GetImage("ui/Corner").Texture);
+                Assert.Same(corner, game.GetImage("Corner"));
                 game.AddObject(new PixDrawable("Corner"));
 
                 GameRunner.Frame(host);

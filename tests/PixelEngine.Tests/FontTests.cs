@@ -66,9 +66,13 @@ namespace PixelEngine.Tests
         [Fact]
         public void MagentaBorderedFontFindsEveryGlyphCell()
         {
-            var font = new PixFont(MagentaFont(out var cells));
+            PixImage image = MagentaFont(out var cells);
+            PixColor[] data = image.GetData();
+            var font = new PixFont(image);
             Assert.Equal(cells, font.Glyphs);
             Assert.Equal((10, 10f, 3f), (font.RowHeight, font.TextHeight, font.LineSpacing));
+            // Given as colour data, the same font finds the same cells.
+            Assert.Equal(cells, new PixFont(data, FontWidth, FontHeight).Glyphs);
         }
 
         [Fact]

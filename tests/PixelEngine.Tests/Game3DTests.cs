@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Xunit;
@@ -76,10 +77,30 @@ namespace PixelEngine.Tests
             AssertNear(new Vector3(5 + 32000 / 180f, -100, -100), game.Unproject(new Vector3(320, 180, 1)));
 
             game.PlaySound("Static", new Vector3(1, 2, 3));
-            PixSoundInstance hum = game.StartSound("Static", new Vector3(1, 2, 3), true);
-            var native = (SoundEffectInstance)typeof(PixSoundInstance).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hum);
-            Assert.True(hum.IsPlaying && native.IsLooped);
+            PixSoundInstance hum = game.StartSound("Static", new Vector3(-50, 0, 0), true);
+            PixSoundInstance far = game.StartSound("Static", new Vector3(50, 0, 20), false);
+            Assert.True(hum.IsPlaying && Native(hum).IsLooped);
+            Assert.NotEqual(SourcePosition(hum), SourcePosition(far));
             hum.Stop();
+        }
+
+        static SoundEffectInstance Native(PixSoundInstance sound)
+        {
+            return (SoundEffectInstance)typeof(PixSoundInstance).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+        }
+
+        delegate void GetSource3f(int source, int param, out float x, out float y, out float z);
+
+        /// <summary>
+        /// Where OpenAL, in the library MonoGame loaded, has placed the sound's source (AL_POSITION).
+        /// </summary>
+        static Vector3 SourcePosition(PixSoundInstance sound)
+        {
+            int source = (int)typeof(SoundEffectInstance).GetField("SourceId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Native(sound));
+            var library = (System.IntPtr)typeof(SoundEffectInstance).Assembly.GetType("MonoGame.OpenAL.AL").GetField("NativeLibrary", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var getSource3f = Marshal.GetDelegateForFunctionPointer<GetSource3f>(NativeLibrary.GetExport(library, "alGetSource3f"));
+            getSource3f(source, 0x1004, out float x, out float y, out float z);
+            return new Vector3(x, y, z);
         }
 
         [Fact]

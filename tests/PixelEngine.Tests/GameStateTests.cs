@@ -62,6 +62,15 @@ namespace PixelEngine.Tests
             Assert.Equal(new[] { "Level start", "Level update", "Pause start", "Pause update", "resume action", "Pause stop", "Level update" }, log);
             Assert.Equal("Level", game.CurrentGameStateName);
             Assert.False(game.GetGameState("Level").Suspended);
+            UIElement levelUI = ((UIGameState)game.GetGameState("Level")).Element;
+            Assert.Same(levelUI, game.UserInterface.RootUIElement);
+            Assert.Same(levelUI, game.UserInterface.ActiveInputUIElement);
+
+            // A state with no UI leaves none of the stopped state's on screen.
+            game.AddGameState("Plain", new PixGameState());
+            game.SetGameState("Plain");
+            Assert.Null(game.UserInterface.RootUIElement);
+            Assert.Null(game.UserInterface.ActiveInputUIElement);
         }
 
         [Fact]
@@ -83,8 +92,9 @@ namespace PixelEngine.Tests
         public void OldStateStopsAfterItsTransitionWithoutTakingTheNewStateUI()
         {
             PixGame2D game = StartStates(out List<string> log, out UnityHost host, "A", "B", "C");
-            foreach (string name in new[] { "A", "B", "C" })
-                game.GetGameState(name).TransitionSeconds = 0.1f;
+            // A kept state's transition lasts the TransitionSeconds of the state switched to.
+            game.GetGameState("B").TransitionSeconds = 0.5f;
+            game.GetGameState("C").TransitionSeconds = 0.1f;
             game.SetGameState("A");
             game.SetGameState("B");
             GameRunner.Frame(host, 0.04f);

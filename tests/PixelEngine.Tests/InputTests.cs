@@ -157,9 +157,6 @@ namespace PixelEngine.Tests
         {
             UnityHost host = StartWithDefaultMappings();
             PixInputManager input = PixGame.InputManager;
-            // The default keyboard axes read the names Left and Right, which a game maps.
-            input.AddMapping("Left", new KeyMapping(PixInputKey.Left));
-            input.AddMapping("Right", new KeyMapping(PixInputKey.Right));
             input.AddMapping("Shift", new KeyMapping(PixInputKey.LeftShift));
             input.AddAxis("Zoom", new InputAxis("Left", "Right", "Shift"));
 
@@ -176,8 +173,9 @@ namespace PixelEngine.Tests
             {
                 Input.SetAxis("Axis DPad Horizontal", 0);
                 Input.PressKey(KeyCode.LeftShift);
+                Input.PressKey(KeyCode.UpArrow);
             });
-            Assert.Equal(1f, input.GetAxis("MoveLeftRight"));
+            Assert.Equal((1f, 1f), (input.GetAxis("MoveLeftRight"), input.GetAxis("MoveUpDown")));
             Assert.Equal(1f, input.GetAxis("Zoom"));
 
             GameRunner.Frame(host, setInput: () => Input.PressKey(KeyCode.LeftArrow));
@@ -194,6 +192,16 @@ namespace PixelEngine.Tests
             Assert.Equal(-0.75f, input.GetAxis("LookLeftRight"));
             Assert.Equal(0.5f, input.GetAxis("LookUpDown"));
             Assert.Equal(0f, input.GetAxis("Unknown"));
+
+            GameRunner.Frame(host, setInput: () =>
+            {
+                Input.SetAxis("Axis Stick Vertical", 0);
+                Input.SetAxis("Axis DPad Vertical", 0);
+                Input.ReleaseKey(KeyCode.RightArrow);
+                Input.ReleaseKey(KeyCode.UpArrow);
+                Input.PressKey(KeyCode.DownArrow);
+            });
+            Assert.Equal((-1f, -1f), (input.GetAxis("MoveLeftRight"), input.GetAxis("MoveUpDown")));
         }
 
         [Fact]

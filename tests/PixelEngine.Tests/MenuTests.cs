@@ -73,6 +73,10 @@ namespace PixelEngine.Tests
             int started = 0;
             var size = new EnumerationOptionsMenuItem("Size", settings, "Size", new[] { "S", "M", "L" });
             var mute = new BooleanOptionsMenuItem("Mute", settings, "Mute", "Off", "On", true);
+            // A boolean row measures as wide as an enumeration row showing the same text.
+            mute.GetSize(out float muteWidth, out _);
+            new EnumerationOptionsMenuItem("Mute", settings, "Size", new[] { "On" }).GetSize(out float enumerationWidth, out _);
+            Assert.Equal(enumerationWidth, muteWidth);
             var menu = new OptionsMenu(new List<OptionsMenuItem>
             {
                 new ActionOptionsMenuItem("Go", () => started++), size, mute, new ActionOptionsMenuItem("Hid", () => started += 100) { Visible = false }
@@ -101,8 +105,8 @@ namespace PixelEngine.Tests
             // Rows are 64 high; Mute's name is centred in the third.
             Assert.Equal(new[] { 156f, 156, 156, 156 }, YellowGlyphRows(game));
 
-            // A press on a row selects it, and tapping its value button (x 220-272, y 70-122) clicks MenuSelect.
-            Tap(host, 240, 96);
+            // A press on a row selects it, and tapping its value button (x 168-220, y 70-122) clicks MenuSelect.
+            Tap(host, 190, 96);
             Assert.Equal(1, menu.SelectedIndex);
             Assert.Equal("M", size.ValueText.Text);
         }

@@ -13,10 +13,12 @@ namespace PixelEngine.Tests
         {
             public float Seconds;
             public int Draws;
+            public Action Updating;
 
             public override void Update(float secondsElapsed)
             {
                 Seconds += secondsElapsed;
+                Updating?.Invoke();
             }
 
             public override void Draw()
@@ -65,13 +67,17 @@ namespace PixelEngine.Tests
             game.AddObject(sprite);
             game.AddObject(removed);
             game.AddObject(kept);
+            // An object that removes itself and adds another mid-walk leaves the rest of the walk to run.
+            removed.Updating = () =>
+            {
+                game.RemoveObject(removed);
+                game.AddObject(new CountingObject());
+            };
 
             GameRunner.Frame(host, 0.05f);
             Assert.Equal(new[] { 10f, 20, 14, 24 }, Assert.Single(Quads()));
-            Assert.Equal(0.05f, removed.Seconds);
-            Assert.Equal(1, removed.Draws);
+            Assert.Equal((0.05f, 0.05f), (removed.Seconds, kept.Seconds));
 
-            game.RemoveObject(removed);
             GameRunner.Frame(host, 0.05f);
             Assert.Single(Quads());
             game.RemoveAllObjectsExcept(kept);
@@ -79,7 +85,7 @@ namespace PixelEngine.Tests
 
             Assert.Empty(Quads());
             Assert.Equal(0.05f, removed.Seconds);
-            Assert.Equal(1, removed.Draws);
+            Assert.Equal(0, removed.Draws);
             Assert.Equal(3, kept.Draws);
         }
 

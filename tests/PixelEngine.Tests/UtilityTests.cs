@@ -72,6 +72,7 @@ namespace PixelEngine.Tests
                 Assert.InRange(Math.Abs(a.RandomBracket(5, 1, 2) - 5), 1, 2);
                 Assert.InRange(a.RandomVector(3, 4).Length(), 2.999f, 4.001f);
             }
+            Assert.Equal(new PixRandom(4242).RandomVector3(3, 4), new PixRandom(4242).RandomVector3(3, 4));
         }
 
         [Fact]
