@@ -1,11 +1,9 @@
-namespace PixelEngine
-{
-	/// <summary>
-	/// Which stick a GamePadAxis reads.
-	/// </summary>
-	public enum EGamePad
-	{
-		Left,
-		Right
-	}
+namespace PixelEngine {
+    /// <summary>
+    /// Which stick a GamePadAxis reads.
+    /// </summary>
+    public enum EGamePad {
+        Left,
+        Right
+    }
 }

@@ -1,11 +1,9 @@
-namespace PixelEngine
-{
-	/// <summary>
-	/// Which direction of a stick a GamePadAxis reads.
-	/// </summary>
-	public enum EGamePadAxis
-	{
-		LeftRight,
-		UpDown
-	}
+namespace PixelEngine {
+    /// <summary>
+    /// Which direction of a stick a GamePadAxis reads.
+    /// </summary>
+    public enum EGamePadAxis {
+        LeftRight,
+        UpDown
+    }
 }
