@@ -1,5 +1,9 @@
 // Stands in for the app store's billing service. It answers unpaid: a purchase it is asked
 // to start is counted and never completes. Only a test's own call marks the game bought.
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PixelEngine.Tests")]
+
 namespace Billing
 {
     /// <summary>
@@ -28,7 +32,7 @@ namespace Billing
         /// <summary>
         /// Marks the game bought. Only a test calls this.
         /// </summary>
-        public static void MarkPurchasedForTest()
+        internal static void MarkPurchasedForTest()
         {
             IsPurchased = true;
         }
@@ -36,7 +40,7 @@ namespace Billing
         /// <summary>
         /// Back to unpaid with no requests.
         /// </summary>
-        public static void ResetForTest()
+        internal static void ResetForTest()
         {
             IsPurchased = false;
             PurchaseRequests = 0;

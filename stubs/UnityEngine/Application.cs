@@ -2,7 +2,6 @@
 // keyboard and the start of each frame. Addresses to open and a request to quit are recorded
 // instead of acted on.
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -21,16 +20,20 @@ namespace UnityEngine
         /// </summary>
         public static bool QuitRequested { get; set; }
 
-        public static string identifier => "com.example.game";
-
-        public static string companyName => "Example Studio";
+        /// <summary>
+        /// The application's identifier in the store, from the project's settings; the run sets it.
+        /// </summary>
+        public static string identifier { get; set; }
 
         /// <summary>
-        /// The folder where the application keeps its data, under the temp folder unless a run
-        /// sets another.
+        /// The company name from the project's settings; the run sets it.
         /// </summary>
-        public static string persistentDataPath { get; set; } =
-            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "com.example.game")).FullName;
+        public static string companyName { get; set; }
+
+        /// <summary>
+        /// The folder where the application keeps its data; the run sets it.
+        /// </summary>
+        public static string persistentDataPath { get; set; }
 
         /// <summary>
         /// Opens an address in the browser or the store.
@@ -123,9 +126,7 @@ namespace UnityEngine
         public enum Status
         {
             Visible,
-            Done,
-            Canceled,
-            LostFocus
+            Done
         }
 
         /// <summary>

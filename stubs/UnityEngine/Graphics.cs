@@ -16,9 +16,9 @@ namespace UnityEngine
         /// </summary>
         public static Camera main => mainCamera ??= new GameObject("Main Camera").AddComponent<Camera>();
 
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
+        public float farClipPlane { get; } = 1000f;
 
         public bool orthographic { get; set; }
 

@@ -337,7 +337,6 @@ namespace UnityEngine
         RightControl,
         LeftControl,
         RightAlt,
-        LeftAlt,
-        Menu
+        LeftAlt
     }
 }

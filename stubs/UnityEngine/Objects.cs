@@ -9,10 +9,6 @@ namespace UnityEngine
     /// </summary>
     public class Object
     {
-        /// <summary>
-        /// The object's name; a loaded asset is named after its file.
-        /// </summary>
-        public string name { get; set; }
     }
 
     /// <summary>
@@ -22,7 +18,6 @@ namespace UnityEngine
     {
         public GameObject(string name)
         {
-            this.name = name;
             transform = new Transform { gameObject = this };
         }
 

@@ -14,9 +14,8 @@ namespace UnityEngine
     /// </summary>
     public class TextAsset : Object
     {
-        internal TextAsset(string name, byte[] bytes)
+        internal TextAsset(byte[] bytes)
         {
-            this.name = name;
             this.bytes = bytes;
         }
 
@@ -69,15 +68,15 @@ namespace UnityEngine
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
                 case ".png":
-                    return LoadTexture(name, bytes);
+                    return LoadTexture(bytes);
                 case ".mat":
-                    return new Material(name);
+                    return new Material();
                 default:
-                    return new TextAsset(name, bytes);
+                    return new TextAsset(bytes);
             }
         }
 
-        private static Texture2D LoadTexture(string name, byte[] bytes)
+        private static Texture2D LoadTexture(byte[] bytes)
         {
             ImageResult image = ImageResult.FromMemory(bytes, ColorComponents.RedGreenBlueAlpha);
             var pixels = new Color32[image.Width * image.Height];
@@ -91,7 +90,7 @@ namespace UnityEngine
                     pixels[y * image.Width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
                 }
             }
-            var texture = new Texture2D(image.Width, image.Height, TextureFormat.ARGB32, false) { name = name };
+            var texture = new Texture2D(image.Width, image.Height, TextureFormat.ARGB32, false);
             texture.SetPixels32(pixels);
             return texture;
         }

@@ -102,9 +102,8 @@ namespace UnityEngine
     /// </summary>
     public class Material : Object
     {
-        internal Material(string name)
+        internal Material()
         {
-            this.name = name;
         }
 
         /// <summary>
@@ -112,7 +111,6 @@ namespace UnityEngine
         /// </summary>
         public Material(Material source)
         {
-            name = source.name;
             mainTexture = source.mainTexture;
             renderQueue = source.renderQueue;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using PixelEngine;
 using UnityEngine;
@@ -5,8 +6,20 @@ using Xunit;
 
 namespace PixelEngine.Tests
 {
-    public class DataFileTests
+    public class DataFileTests : IDisposable
     {
+        readonly string folder = Directory.CreateTempSubdirectory("save").FullName;
+
+        public DataFileTests()
+        {
+            Application.persistentDataPath = folder;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
         public class LevelRecord
         {
             [DataFileElement(Order = 3, FieldLength = 6)]

@@ -25,6 +25,8 @@ namespace PixelEngine.Tests
         [Fact]
         public void UnpaidGameOpensStorePagesSharesSuspendsAndQuits()
         {
+            Application.identifier = "com.studio.game";
+            Application.companyName = "Studio";
             var game = new StoreGame();
             UnityHost host = GameRunner.Start(game);
 
@@ -38,7 +40,7 @@ namespace PixelEngine.Tests
             game.ShowGamePage("com.other.game");
             game.OpenUrl("http://example.org/help");
             game.ShowWebsite();
-            Assert.Equal(new[] { "market://details?id=com.example.game", "market://search?q=pub:Example Studio", "market://details?id=com.other.game", "http://example.org/help", PixGame.WebsiteURL }, Application.OpenedURLs);
+            Assert.Equal(new[] { "market://details?id=com.studio.game", "market://search?q=pub:Studio", "market://details?id=com.other.game", "http://example.org/help", PixGame.WebsiteURL }, Application.OpenedURLs);
 
             game.ShareImage("/sdcard/shot.png", "image/png", "My score");
             const string intent = "android.content.Intent", activity = "com.unity3d.player.UnityPlayer.currentActivity";
