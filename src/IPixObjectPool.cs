@@ -5,7 +5,5 @@ namespace PixelEngine
 	/// </summary>
 	public interface IPixObjectPool
 	{
-		PixObject ObtainPixObject();
-		void ReleasePixObject(PixObject obj);
 	}
 }

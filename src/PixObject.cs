@@ -25,8 +25,7 @@ namespace PixelEngine
         public PixObject()
         {
             CollisionEnabled = true;
-            if (PixGame.Instance != null)
-                scene = PixGame.Instance.Scene;
+            scene = PixGame.Instance.Scene;
         }
 
         public void SetScene(PixScene scene)

@@ -18,8 +18,7 @@ namespace PixelEngine
 
 		public PixScene()
 		{
-			if (PixGame.Instance != null)
-				gameHost = PixGame.Instance.GameHost;
+			gameHost = PixGame.Instance.GameHost;
 		}
 
 		public void AddObject(PixObject obj)

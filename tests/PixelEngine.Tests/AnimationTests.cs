@@ -112,6 +112,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void EntityMaskFollowsTheAnimationFrame()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var entity = new PixEntity { Animation = new PixAnimation(Sheet(), 8, 8) };
             entity.Animation.AddSequence("Walk", new[] { 6, 1 }, 20, true);
             entity.GenerateCollisionMaskFromAnimation();

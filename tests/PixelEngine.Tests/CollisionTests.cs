@@ -55,6 +55,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void EntityCollisionUsesEachMaskAtItsCellWhereThereIsOneAndBoxesElsewhere()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var leftHalf = new PixMask(Solid(8, 8, (x, y) => x < 4));
             var masked = Box(0, 0, 8, 8, leftHalf);
             var onRight = Box(5, 0, 2, 2, null);
@@ -103,6 +104,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void SceneFindsHitsByPriorityThenNearnessAndClosestByCentre()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var scene = new PixScene2D();
             var full = new PixMask(Solid(10, 10, (x, y) => true));
             var player = Box(10, 0, 10, 10, null, "all");
@@ -132,6 +134,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void AccumulatedCentreAddsOverGroupsAndNotifiesOnlyWhenAsked()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var scene = new PixScene2D();
             var sword = Box(0, 0, 4, 4, null);
             var edge = new PixMask(Solid(4, 4, (x, y) => x == 3));

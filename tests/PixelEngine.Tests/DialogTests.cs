@@ -60,7 +60,10 @@ namespace PixelEngine.Tests
             PixGame.InputManager.SetButtonImage(Buttons.A, buttonA);
             var dock = new Dock();
             dock.Children.Add(new Popup("?", Input("Continue"), Input("MenuBack"), Input("ContinueOrBack")));
-            dock.Children.Add(new GameMenu(new GameMenuItem("Menu", () => chosen.Add("Menu"))));
+            var menu = new GameMenu();
+            menu.StartRow();
+            menu.AddMenuItem(new MenuTextButton(menu, new GameMenuItem("Menu", () => chosen.Add("Menu"))));
+            dock.Children.Add(menu);
             Show(game, host, dock);
 
             // Continue and ContinueOrBack are first mapped to the A button, MenuBack to B.
@@ -78,12 +81,15 @@ namespace PixelEngine.Tests
             UnityHost host = Start(out PixGame2D game);
             var overlay = new OverlayStack { HorizontalAlignment = EHorizontalAlignment.Stretch, VerticalAlignment = EVerticalAlignment.Stretch };
             var popup = new Popup("Quit?", Input("Yes"), new DialogInput("MenuBack", "No", () => chosen.Add("No " + overlay.PopElement().GetType().Name)));
-            overlay.PushElement(new GameMenu(new GameMenuItem("Delete", () =>
+            var menu = new GameMenu();
+            menu.StartRow();
+            menu.AddMenuItem(new MenuTextButton(menu, new GameMenuItem("Delete", () =>
             {
                 chosen.Add("Delete");
                 overlay.PushElement(popup);
                 game.UserInterface.NeedLayoutUpdate = true;
             })));
+            overlay.PushElement(menu);
             Show(game, host, overlay);
 
             Key(host, KeyCode.Return);

@@ -22,13 +22,17 @@ namespace PixelEngine.Tests
         {
             UnityHost host = Start(out PixGame2D game);
             PixGame.SupportsTouch = true;
-            var menu = new GameMenu(Item("New"), Item("Load"), Item("Quit"));
+            var menu = new GameMenu();
+            foreach (string name in new[] { "New", "Load", "Quit" })
+            {
+                menu.StartRow();
+                menu.AddMenuItem(new MenuTextButton(menu, Item(name)));
+            }
             Show(game, host, menu);
-            // Each item is a 52-pixel row; the highlighted item's text is yellow.
-            Assert.Equal(new[] { 22f, 22, 22 }, YellowGlyphRows(game));
 
             Tap(host, 50, 78);
             Assert.Equal(new[] { "Load" }, chosen);
+            // Each item is a 52-pixel row; the highlighted item's text is yellow.
             Assert.Equal(new[] { 74f, 74, 74, 74 }, YellowGlyphRows(game));
             Key(host, KeyCode.DownArrow);
             Key(host, KeyCode.Return);

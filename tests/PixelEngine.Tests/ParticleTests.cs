@@ -93,6 +93,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void AnchoredParticlesJitterOrConvergeOnTheirAnchor()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             WithSeededRandom(() =>
             {
                 var system = new PixParticleSystem(PixImageGen.CreateSinglePixelImage(PixColor.White), 1, 1, 4);
@@ -135,6 +136,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void DriftAndPhysicsParticlesComeToRestOnTheirBase()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             WithSeededRandom(() =>
             {
                 var system = new PixParticleSystem(PixImageGen.CreateSinglePixelImage(PixColor.White), 1, 1, 4);

@@ -62,6 +62,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void ForcesLastOneStepWhileDragAndGravityActEveryStep()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var pushed = new PhysicsEntity { Drag = 0 };
             pushed.ApplyForce(new Vector3(10, 0, 0));
             pushed.Update(0.1f);
@@ -87,6 +88,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void GroupsCollideEachEnabledPairOnceAndGiveTheClosestMember()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var log = new List<string>();
             var scene = new Pix3DScene();
             Ball a = new Ball { Label = "a", Log = log, Position = new Vector3(0, 0, 5) }, b = new Ball { Label = "b", Log = log }, d = new Ball { Label = "d", Log = log };

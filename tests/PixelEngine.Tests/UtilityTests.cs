@@ -27,7 +27,7 @@ namespace PixelEngine.Tests
         {
             var game = new PixGame2D(320, 180);
             UnityHost host = GameRunner.Start(game);
-            IPixObjectPool pool = new PixObjectPool<PixDrawable>(2);
+            var pool = new PixObjectPool<PixDrawable>(2);
             var bucket = new RandomBucket<int>(new PixRandom(42)).Add(10).Add(20).Add(30);
             var fps = new FPSCounter();
             var live = new Queue<PixDrawable>();
@@ -153,6 +153,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void OrderedListKeepsTheHighestFirstAndNewValuesBeforeEqualOnes()
         {
+            GameRunner.Start(new PixGame2D(320, 180));
             var list = new OrderedThreadSafeList<PixObject>();
             PixObject two = WithPriority(2), nine = WithPriority(9), five = WithPriority(5), newFive = WithPriority(5);
             list.AddSorted(two);
