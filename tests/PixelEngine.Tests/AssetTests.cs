@@ -22,7 +22,7 @@ namespace PixelEngine.Tests
         static void WithResources(Action<PixGame2D, UnityHost> test)
         {
             string resources = Resources.RootPath;
-            string root = Path.Combine(Path.GetTempPath(), "t2-resources-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
                 Copy(file, Path.Combine(root, Path.GetRelativePath(resources, file)));
             Copy(Path.Combine(root, "Textures", "BrarafenSoftware.png"), Path.Combine(root, "Fonts", "Tiny.png"));
@@ -31,7 +31,7 @@ namespace PixelEngine.Tests
             File.WriteAllText(Path.Combine(root, "Data", "Images.xml"), Manifest);
             File.WriteAllText(Path.Combine(root, "Data", "Sprites.bytes"), Manifest);
             Directory.CreateDirectory(Path.Combine(root, "Text"));
-            File.WriteAllText(Path.Combine(root, "Text", "Credits.txt"), "Credits\nT2");
+            File.WriteAllText(Path.Combine(root, "Text", "Credits.txt"), "Credits\nThanks");
             Resources.RootPath = root;
             try
             {
@@ -66,7 +66,7 @@ namespace PixelEngine.Tests
                 Assert.Same(font, game.GetFont("Tiny"));
                 font.MeasureString(new StringBuilder("Hi"), out float width, out float height);
                 Assert.Equal((24, 16f, 8f), (font.FontImage.Width, width, height));
-                Assert.Equal("Credits\nT2", game.ReadText("Text/Credits.txt"));
+                Assert.Equal("Credits\nThanks", game.ReadText("Text/Credits.txt"));
 
                 var manifest = (ImageManifest)game.DeserializeXml("Data/Images.xml", typeof(ImageManifest));
                 game.LoadImageManifest(manifest);
@@ -99,7 +99,7 @@ namespace PixelEngine.Tests
             WithResources((game, host) =>
             {
                 Assert.Equal(24, game.AddImage("Logo", "Textures\\BrarafenSoftware.png").Width);
-                Assert.Equal("Credits\nT2", game.ReadText("Text\\Credits.txt"));
+                Assert.Equal("Credits\nThanks", game.ReadText("Text\\Credits.txt"));
                 // A name that does not end in .xml is read as bytes rather than text.
                 var manifest = (ImageManifest)game.DeserializeXml("Data\\Sprites.bytes", typeof(ImageManifest));
                 Assert.Equal("Corner", manifest.SpriteSheets[0].Sprites[0].ImageName);

@@ -43,13 +43,13 @@ namespace PixelEngine.Tests
             var serializer = new DataFileSerializer();
             try
             {
-                using (var writer = new BinaryWriter(game.OpenSaveFile("t3-levels.dat", false, true)))
+                using (var writer = new BinaryWriter(game.OpenSaveFile("levels.dat", false, true)))
                 {
                     serializer.Serialize(new LevelRecord { Name = "Forest", Score = -70000, Stage = 65000 }, writer);
                     serializer.Serialize(new LevelRecord { Name = "Castle", Score = 12, Stage = 2 }, writer);
                 }
 
-                using (var reader = new BinaryReader(game.OpenSaveFile("t3-levels.dat", true, false)))
+                using (var reader = new BinaryReader(game.OpenSaveFile("levels.dat", true, false)))
                 {
                     var first = (LevelRecord)serializer.Deserialize(typeof(LevelRecord), reader);
                     var second = (LevelRecord)serializer.Deserialize(typeof(LevelRecord), reader);
@@ -60,14 +60,14 @@ namespace PixelEngine.Tests
             }
             finally
             {
-                game.DeleteSaveFile("t3-levels.dat");
+                game.DeleteSaveFile("levels.dat");
             }
         }
 
         [Fact]
         public void RecordFileHoldsFieldsInAttributeOrderWithFixedLengthText()
         {
-            string path = Path.Combine(Application.persistentDataPath, "t3-record.dat");
+            string path = Path.Combine(Application.persistentDataPath, "record.dat");
             var serializer = new DataFileSerializer();
             try
             {

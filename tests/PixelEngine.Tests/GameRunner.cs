@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Billing;
 using PixelEngine;
 using UnityEngine;
@@ -39,6 +40,56 @@ namespace PixelEngine.Tests
             if (setInput != null)
                 setInput();
             host.Update();
+        }
+
+        /// <summary>
+        /// Starts a 320x180 2D game for a UI test: an 8x8 grid font, the default mappings, touch on.
+        /// </summary>
+        public static UnityHost Start(out PixGame2D game)
+        {
+            game = new PixGame2D(320, 180);
+            UnityHost host = Start(game);
+            game.DefaultFont = new PixFont(PixImageGen.CreateGridImage(8, 26, 2, PixColor.White, PixColor.Black));
+            PixGame.InputManager.AddDefaultMappings();
+            PixGame.SupportsTouch = true;
+            return host;
+        }
+
+        /// <summary>
+        /// Shows root as the game's user interface for a frame.
+        /// </summary>
+        public static void Show(PixGame game, UnityHost host, UIElement root)
+        {
+            game.AddGameState("UI", new UIGameState { Element = root });
+            game.SetGameState("UI");
+            Frame(host);
+        }
+
+        /// <summary>
+        /// Presses key for a frame and releases it the next.
+        /// </summary>
+        public static void Key(UnityHost host, KeyCode key)
+        {
+            Frame(host, 1 / 60f, () => Input.PressKey(key));
+            Frame(host, 1 / 60f, () => Input.ReleaseKey(key));
+        }
+
+        /// <summary>
+        /// The quads drawn this frame with image's texture: x, y (in UI coordinates), width, height, r, g, b, a.
+        /// </summary>
+        public static List<float[]> Quads(PixImage image)
+        {
+            var quads = new List<float[]>();
+            foreach (Graphics.DrawnMesh mesh in Graphics.Drawn)
+            {
+                for (int i = 0; mesh.Texture == image.Texture && i < mesh.Vertices.Length; i += 4)
+                {
+                    Vector3 corner = mesh.Vertices[i + 3];
+                    Color32 c = mesh.Colors[i];
+                    quads.Add(new[] { corner.x, PixGame.Instance.ScreenHeight - corner.y, mesh.Vertices[i].x - corner.x, corner.y - mesh.Vertices[i].y, c.r, c.g, c.b, c.a });
+                }
+            }
+            return quads;
         }
     }
 }

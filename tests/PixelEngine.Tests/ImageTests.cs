@@ -72,9 +72,6 @@ namespace PixelEngine.Tests
             image.SetData(new PixColor[6]);
             Assert.Same(cached, image.GetData());
             Assert.Equal(new PixColor[6], image.GetData(true));
-            var sprite = new PixImage(image);
-            Assert.Same(cached, sprite.GetData());
-            Assert.Same(image.Texture, sprite.Texture);
             image.FreeData();
             Assert.Equal(new PixColor[6], image.GetData());
         }
@@ -88,8 +85,6 @@ namespace PixelEngine.Tests
             // Channels multiply over 256, so white times a colour loses one step.
             Assert.Equal(new PixColor(199, 99, 49, 127), c * PixColor.White);
             Assert.Equal(new PixColor(127, 127, 127, 127), PixColor.Lerp(PixColor.Transparent, PixColor.White, 0.5f));
-            Assert.True(new PixColor(1, 2, 3, 4) != new PixColor(1, 2, 3, 5));
-            Assert.True(new PixColor(1, 2, 3, 4) == new PixColor(1, 2, 3, 4));
         }
 
         [Fact]

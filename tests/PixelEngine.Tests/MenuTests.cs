@@ -20,22 +20,21 @@ namespace PixelEngine.Tests
         [Fact]
         public void GameMenuRunsATappedOrKeySelectedItemOnceAndHighlightsIt()
         {
-            UnityHost host = Start(out PixGame2D game);
-            PixGame.SupportsTouch = true;
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             var menu = new GameMenu();
             foreach (string name in new[] { "New", "Load", "Quit" })
             {
                 menu.StartRow();
                 menu.AddMenuItem(new MenuTextButton(menu, Item(name)));
             }
-            Show(game, host, menu);
+            GameRunner.Show(game, host, menu);
 
             Tap(host, 50, 78);
             Assert.Equal(new[] { "Load" }, chosen);
             // Each item is a 52-pixel row; the highlighted item's text is yellow.
             Assert.Equal(new[] { 74f, 74, 74, 74 }, YellowGlyphRows(game));
-            Key(host, KeyCode.DownArrow);
-            Key(host, KeyCode.Return);
+            GameRunner.Key(host, KeyCode.DownArrow);
+            GameRunner.Key(host, KeyCode.Return);
             GameRunner.Frame(host);
             Assert.Equal(new[] { "Load", "Quit" }, chosen);
             Assert.Equal(new[] { 126f, 126, 126, 126 }, YellowGlyphRows(game));
@@ -44,7 +43,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void MultiRowMenuMovesAlongRowsIntoTheNextAndToTheClosestItemUpOrDown()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             var menu = new GameMenu();
             var items = new List<MenuTextButton>();
             foreach (string row in new[] { "AB", "CDE" })
@@ -57,12 +56,12 @@ namespace PixelEngine.Tests
                 }
             }
             items[3].Visible = false;
-            Show(game, host, menu);
+            GameRunner.Show(game, host, menu);
 
             foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow })
             {
-                Key(host, key);
-                Key(host, KeyCode.Return);
+                GameRunner.Key(host, key);
+                GameRunner.Key(host, KeyCode.Return);
             }
             // E sits at x 152-228, nearest to B (76-152) in the row above.
             Assert.Equal(new[] { "B", "C", "E", "A", "E", "B" }, chosen);
@@ -71,8 +70,10 @@ namespace PixelEngine.Tests
         [Fact]
         public void OptionsMenuStepsOverHiddenRowsAndItsItemsSetTheirBoundPropertiesByKeyOrTouch()
         {
-            UnityHost host = Start(out PixGame2D game);
-            PixGame.SupportsTouch = true;
+            UnityHost host = GameRunner.Start(out PixGame2D game);
+            // Options items read their font once, from the first game that uses them.
+            savedOptionsFont = OptionsMenuItem.Font;
+            OptionsMenuItem.Font = game.DefaultFont;
             var settings = new Settings();
             int started = 0;
             var size = new EnumerationOptionsMenuItem("Size", settings, "Size", new[] { "S", "M", "L" });
@@ -85,27 +86,27 @@ namespace PixelEngine.Tests
             {
                 new ActionOptionsMenuItem("Go", () => started++), size, mute, new ActionOptionsMenuItem("Hid", () => started += 100) { Visible = false }
             });
-            Show(game, host, menu);
+            GameRunner.Show(game, host, menu);
 
-            Key(host, KeyCode.Return);
-            Key(host, KeyCode.DownArrow);
+            GameRunner.Key(host, KeyCode.Return);
+            GameRunner.Key(host, KeyCode.DownArrow);
             var sizes = new List<int>();
             foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.Return })
             {
-                Key(host, key);
+                GameRunner.Key(host, key);
                 sizes.Add(settings.Size);
             }
             Assert.Equal(new[] { 1, 2, 0, 2, 0 }, sizes);
             Assert.Equal(1, started);
-            Key(host, KeyCode.DownArrow);
+            GameRunner.Key(host, KeyCode.DownArrow);
             Assert.Equal("On", mute.ValueText.Text);
-            Key(host, KeyCode.LeftArrow);
+            GameRunner.Key(host, KeyCode.LeftArrow);
             Assert.True(settings.Mute);
             Assert.Equal("Off", mute.ValueText.Text);
-            Key(host, KeyCode.DownArrow);
-            Key(host, KeyCode.Return);
+            GameRunner.Key(host, KeyCode.DownArrow);
+            GameRunner.Key(host, KeyCode.Return);
             Assert.Equal(2, started);
-            Key(host, KeyCode.UpArrow);
+            GameRunner.Key(host, KeyCode.UpArrow);
             // Rows are 64 high; Mute's name is centred in the third.
             Assert.Equal(new[] { 156f, 156, 156, 156 }, YellowGlyphRows(game));
 
@@ -127,31 +128,6 @@ namespace PixelEngine.Tests
             public bool Mute { get; set; }
         }
 
-        private UnityHost Start(out PixGame2D game)
-        {
-            game = new PixGame2D(320, 180);
-            UnityHost host = GameRunner.Start(game);
-            game.DefaultFont = new PixFont(PixImageGen.CreateGridImage(8, 26, 2, PixColor.White, PixColor.Black));
-            PixGame.InputManager.AddDefaultMappings();
-            // Options items read their font once, from the first game that uses them.
-            savedOptionsFont = OptionsMenuItem.Font;
-            OptionsMenuItem.Font = game.DefaultFont;
-            return host;
-        }
-
-        private static void Show(PixGame game, UnityHost host, UIElement root)
-        {
-            game.AddGameState("UI", new UIGameState { Element = root });
-            game.SetGameState("UI");
-            GameRunner.Frame(host);
-        }
-
-        private static void Key(UnityHost host, KeyCode key)
-        {
-            GameRunner.Frame(host, 1 / 60f, () => Input.PressKey(key));
-            GameRunner.Frame(host, 1 / 60f, () => Input.ReleaseKey(key));
-        }
-
         private static void Tap(UnityHost host, float x, float y)
         {
             for (int i = 0; i < 6; i++)
@@ -167,16 +143,7 @@ namespace PixelEngine.Tests
         /// </summary>
         private static float[] YellowGlyphRows(PixGame game)
         {
-            var rows = new List<float>();
-            foreach (Graphics.DrawnMesh mesh in Graphics.Drawn)
-            {
-                for (int i = 0; mesh.Texture == game.DefaultFont.FontImage.Texture && i < mesh.Vertices.Length; i += 4)
-                {
-                    if (mesh.Colors[i].b == 0)
-                        rows.Add(game.ScreenHeight - mesh.Vertices[i + 3].y);
-                }
-            }
-            return rows.ToArray();
+            return GameRunner.Quads(game.DefaultFont.FontImage).FindAll(q => q[6] == 0).ConvertAll(q => q[1]).ToArray();
         }
     }
 }

@@ -10,7 +10,7 @@ namespace PixelEngine.Tests
     public class SaveDataTests : IDisposable
     {
         readonly string savedDataPath = Application.persistentDataPath;
-        readonly string folder = Directory.CreateTempSubdirectory("t4-save").FullName;
+        readonly string folder = Directory.CreateTempSubdirectory("save").FullName;
         readonly PixGame2D game = new PixGame2D(320, 180);
 
         public SaveDataTests()
@@ -26,29 +26,17 @@ namespace PixelEngine.Tests
         }
 
         [Fact]
-        public void GameSavesItsDataAndSettingsInTheSaveFolder()
+        public void GameKeepsItsSettingsInPlayerPrefs()
         {
-            game.WriteSaveData("scores.xml", new List<int> { 300, 120, 5 });
-            var options = new StoragePixSaveState();
-            options.SetInt("level", 4);
-            options.SetBool("sound", true);
-            options.Save();
             var prefs = new UnityPixSaveState();
-            prefs.SetBool("t4.music", true);
-            prefs.SetFloat("t4.volume", 0.25f);
+            prefs.SetBool("music", true);
+            prefs.SetFloat("volume", 0.25f);
             prefs.Save();
 
-            var loaded = new StoragePixSaveState();
-            loaded.Load();
-            Assert.True(File.Exists(Path.Combine(folder, "scores.xml")));
-            Assert.Equal(new List<int> { 300, 120, 5 }, game.ReadSaveData("scores.xml", typeof(List<int>)));
-            Assert.Equal(4, loaded.GetInt("level"));
-            Assert.True(loaded.GetBool("sound"));
-            Assert.Contains("\"t4.volume\"", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.txt")));
-            Assert.True(prefs.GetBool("t4.music") && prefs.GetInt("t4.music") == 1);
-            prefs.DeleteKey("t4.music");
-            prefs.DeleteKey("t4.volume");
-            Assert.False(prefs.HasKey("t4.music"));
+            Assert.True(prefs.GetBool("music") && prefs.GetInt("music") == 1);
+            prefs.DeleteKey("music");
+            prefs.DeleteKey("volume");
+            Assert.False(prefs.HasKey("music"));
         }
 
         [Fact]

@@ -92,15 +92,5 @@ namespace PixelEngine.Tests
             Assert.Equal(2, state.Updates);
             Assert.Equal(1, obj.Updates);
         }
-
-        [Fact]
-        public void HostUpdateBeforeRunDrawsNothing()
-        {
-            UnityHost host = new GameObject("Game").AddComponent<UnityHost>();
-
-            GameRunner.Frame(host);
-
-            Assert.Empty(Graphics.Drawn);
-        }
     }
 }

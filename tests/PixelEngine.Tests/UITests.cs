@@ -15,7 +15,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void LaidOutWidgetsAreDrawnOnTheOverlayAndATapRunsTheButtonsActions()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             PixImage logo = game.AddImage("BrarafenSoftware");
             int pressed = 0, released = 0;
             var stack = new VerticalStack();
@@ -24,32 +24,32 @@ namespace PixelEngine.Tests
             stack.Children.Add(new TextTouchButton("Ok") { PressAction = () => pressed++, ReleaseAction = () => released++ });
             var dock = new Dock();
             dock.Children.Add(new Border { BorderColor = PixColor.Red, BorderThickness = 2, Child = stack });
-            Show(game, host, dock);
+            GameRunner.Show(game, host, dock);
 
-            Assert.Equal(new float[] { 0, 0, 320, 2, 255, 0, 0, 255 }, Quads(game.SingleWhitePixelImage)[0]);
-            Assert.Equal(new float[] { 318, 0, 2, 180, 255, 0, 0, 255 }, Quads(game.SingleWhitePixelImage)[3]);
-            Assert.Equal(new float[] { 2, 2, 24, 12, 255, 255, 255, 255 }, Quads(logo)[0]);
+            Assert.Equal(new float[] { 0, 0, 320, 2, 255, 0, 0, 255 }, GameRunner.Quads(game.SingleWhitePixelImage)[0]);
+            Assert.Equal(new float[] { 318, 0, 2, 180, 255, 0, 0, 255 }, GameRunner.Quads(game.SingleWhitePixelImage)[3]);
+            Assert.Equal(new float[] { 2, 2, 24, 12, 255, 255, 255, 255 }, GameRunner.Quads(logo)[0]);
             // "HI", then "Ok" centred in the button's 20-pixel text padding.
-            Assert.Equal(new[] { 2f, 10, 24, 32 }, Quads(game.DefaultFont.FontImage).ConvertAll(q => q[0]));
-            Assert.Equal(new[] { 14f, 14, 44, 44 }, Quads(game.DefaultFont.FontImage).ConvertAll(q => q[1]));
+            Assert.Equal(new[] { 2f, 10, 24, 32 }, GameRunner.Quads(game.DefaultFont.FontImage).ConvertAll(q => q[0]));
+            Assert.Equal(new[] { 14f, 14, 44, 44 }, GameRunner.Quads(game.DefaultFont.FontImage).ConvertAll(q => q[1]));
             // The 6x6 nine patch keeps its 2-pixel corners and stretches the rest round the 56x48 text block.
-            List<float[]> frame = Quads(PixUI.DefaultUnpressedNinePatch);
+            List<float[]> frame = GameRunner.Quads(PixUI.DefaultUnpressedNinePatch);
             Assert.Equal(9, frame.Count);
             Assert.Equal(new float[] { 2, 22, 2, 2 }, frame[0][..4]);
             Assert.Equal(new float[] { 4, 24, 56, 48 }, frame[4][..4]);
 
             Wait(host);
             Touch(host, TouchPhase.Began, 30, 40);
-            Assert.Equal(9, Quads(PixUI.DefaultPressedNinePatch).Count);
+            Assert.Equal(9, GameRunner.Quads(PixUI.DefaultPressedNinePatch).Count);
             Touch(host, TouchPhase.Ended, 30, 40);
             Assert.Equal(new[] { 1, 1 }, new[] { pressed, released });
-            Assert.Equal(9, Quads(PixUI.DefaultUnpressedNinePatch).Count);
+            Assert.Equal(9, GameRunner.Quads(PixUI.DefaultUnpressedNinePatch).Count);
         }
 
         [Fact]
         public void AlignmentPaddingAndStacksPlaceEachElementInItsRegion()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             var right = new UIElement { Width = 40, Height = 20, HorizontalPadding = 5, VerticalPadding = 3,
                 HorizontalAlignment = EHorizontalAlignment.Right, VerticalAlignment = EVerticalAlignment.Bottom };
             var centre = new UIElement { Width = 40, Height = 20,
@@ -65,13 +65,13 @@ namespace PixelEngine.Tests
             row.Children.AddRange(cells);
             var dock = new Dock();
             dock.Children.AddRange(new UIElement[] { right, centre, stretch, column, row });
-            Show(game, host, dock);
+            GameRunner.Show(game, host, dock);
 
             Assert.Equal(new float[] { 285, 163, 30, 14 }, Rect(right.ContentLayout));
             Assert.Equal(new float[] { 140, 80, 40, 20 }, Rect(centre.ContentLayout));
             Assert.Equal(new float[] { 5, 3, 310, 174 }, Rect(stretch.ContentLayout));
             // The background covers the padding too.
-            Assert.Equal(new float[] { 0, 0, 320, 180, 0, 0, 255, 200 }, Quads(game.SingleWhitePixelImage)[0]);
+            Assert.Equal(new float[] { 0, 0, 320, 180, 0, 0, 255, 200 }, GameRunner.Quads(game.SingleWhitePixelImage)[0]);
             // 100 less 50 of visible heights and three spacings of 4 leaves 38, 19 for each expanding row.
             Assert.Equal(new float[] { 0, 0, 320, 10 }, Rect(rows[0].Layout));
             Assert.Equal(new float[] { 0, 14, 320, 29 }, Rect(rows[1].Layout));
@@ -84,7 +84,7 @@ namespace PixelEngine.Tests
         [Fact]
         public void ToggleButtonsOfAGroupKeepOnePressedAndAnUngroupedOneFlips()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             TextTouchButton[] buttons = { new TextTouchButton("A"), new TextTouchButton("B"), new TextTouchButton("C") };
             var row = new HorizontalStack();
             foreach (TextTouchButton button in buttons)
@@ -93,7 +93,7 @@ namespace PixelEngine.Tests
                 row.Children.Add(button);
             }
             buttons[0].ToggleGroup = buttons[1].ToggleGroup = "UITests";
-            Show(game, host, row);
+            GameRunner.Show(game, host, row);
 
             // The buttons are 52 wide.
             Tap(host, 10, 10);
@@ -101,7 +101,7 @@ namespace PixelEngine.Tests
             Tap(host, 70, 10);
             Tap(host, 70, 10);
             Assert.Equal(new[] { false, true, false }, Array.ConvertAll(buttons, b => b.Pressed));
-            Assert.Equal(52, Quads(PixUI.DefaultPressedNinePatch)[0][0]);
+            Assert.Equal(52, GameRunner.Quads(PixUI.DefaultPressedNinePatch)[0][0]);
             Tap(host, 130, 10);
             Assert.True(buttons[2].Pressed);
             Tap(host, 130, 10);
@@ -111,9 +111,9 @@ namespace PixelEngine.Tests
         [Fact]
         public void HeldRepeatingButtonClicksAfterTheInitialDelayThenEachRepeatDelay()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             int clicks = 0;
-            Show(game, host, new TextTouchButton("Fire") { DoRepeat = true, InitialDelay = 0.25f, RepeatDelay = 0.125f, PressAction = () => clicks++ });
+            GameRunner.Show(game, host, new TextTouchButton("Fire") { DoRepeat = true, InitialDelay = 0.25f, RepeatDelay = 0.125f, PressAction = () => clicks++ });
 
             var counts = new List<int>();
             Touch(host, TouchPhase.Began, 10, 10, 1 / 32f);
@@ -129,16 +129,16 @@ namespace PixelEngine.Tests
         [Fact]
         public void ReleaseActionRunsOnlyForAPressThatBeganOnTheButton()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             int released = 0;
             var row = new HorizontalStack();
             row.Children.AddRange(new[] { new TextTouchButton("Ok") { ReleaseAction = () => released++ }, new UIElement { Width = 100 } });
-            Show(game, host, row);
+            GameRunner.Show(game, host, row);
             Tap(host, 10, 10);
 
             Touch(host, TouchPhase.Began, 100, 10);
             Touch(host, TouchPhase.Moved, 10, 10);
-            Assert.Empty(Quads(PixUI.DefaultPressedNinePatch));
+            Assert.Empty(GameRunner.Quads(PixUI.DefaultPressedNinePatch));
             Touch(host, TouchPhase.Ended, 10, 10);
             Assert.Equal(1, released);
         }
@@ -146,26 +146,26 @@ namespace PixelEngine.Tests
         [Fact]
         public void ADropOnAnAcceptingTargetCompletesTheDragAndAnyOtherEndCancelsIt()
         {
-            UnityHost host = Start(out PixGame2D game);
+            UnityHost host = GameRunner.Start(out PixGame2D game);
             PixImage gem = PixImageGen.CreateRectangleImage(4, 4, PixColor.Green, PixColor.Green);
             var log = new List<string>();
             var row = new HorizontalStack();
             row.Children.AddRange(new[] { new Tile(log, gem), new Tile(log, null) });
-            Show(game, host, row);
+            GameRunner.Show(game, host, row);
 
             Touch(host, TouchPhase.Began, 20, 20);
             Touch(host, TouchPhase.Moved, 150, 40);
-            Assert.Equal(new float[] { 148, 38, 4, 4 }, Quads(gem)[0][..4]);
+            Assert.Equal(new float[] { 148, 38, 4, 4 }, GameRunner.Quads(gem)[0][..4]);
             Touch(host, TouchPhase.Ended, 150, 40);
             Assert.Equal(new[] { "dropped gem", "completed gem" }, log);
-            Assert.Empty(Quads(gem));
+            Assert.Empty(GameRunner.Quads(gem));
 
             Touch(host, TouchPhase.Began, 20, 20);
             Touch(host, TouchPhase.Ended, 300, 40);
             Touch(host, TouchPhase.Began, 20, 20);
             Touch(host, TouchPhase.Canceled, 150, 40);
             Assert.Equal(new[] { "dropped gem", "completed gem", "cancelled gem", "cancelled gem" }, log);
-            Assert.Empty(Quads(gem));
+            Assert.Empty(GameRunner.Quads(gem));
         }
 
         /// <summary>
@@ -212,23 +212,6 @@ namespace PixelEngine.Tests
             }
         }
 
-        private static UnityHost Start(out PixGame2D game)
-        {
-            game = new PixGame2D(320, 180);
-            UnityHost host = GameRunner.Start(game);
-            game.DefaultFont = new PixFont(PixImageGen.CreateGridImage(8, 26, 2, PixColor.White, PixColor.Black));
-            PixGame.InputManager.AddDefaultMappings();
-            PixGame.SupportsTouch = true;
-            return host;
-        }
-
-        private static void Show(PixGame game, UnityHost host, UIElement root)
-        {
-            game.AddGameState("UI", new UIGameState { Element = root });
-            game.SetGameState("UI");
-            GameRunner.Frame(host);
-        }
-
         /// <summary>
         /// Sets one touch for a frame; an ended or cancelled one is lifted the frame after.
         /// </summary>
@@ -254,24 +237,6 @@ namespace PixelEngine.Tests
             Wait(host);
             Touch(host, TouchPhase.Began, x, y);
             Touch(host, TouchPhase.Ended, x, y);
-        }
-
-        /// <summary>
-        /// The quads drawn this frame with image's texture: x, y (in UI coordinates), width, height, r, g, b, a.
-        /// </summary>
-        private static List<float[]> Quads(PixImage image)
-        {
-            var quads = new List<float[]>();
-            foreach (Graphics.DrawnMesh mesh in Graphics.Drawn)
-            {
-                for (int i = 0; mesh.Texture == image.Texture && i < mesh.Vertices.Length; i += 4)
-                {
-                    Vector3 corner = mesh.Vertices[i + 3];
-                    Color32 c = mesh.Colors[i];
-                    quads.Add(new[] { corner.x, PixGame.Instance.ScreenHeight - corner.y, mesh.Vertices[i].x - corner.x, corner.y - mesh.Vertices[i].y, c.r, c.g, c.b, c.a });
-                }
-            }
-            return quads;
         }
 
         private static float[] Rect(UILayout layout)
