@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using PixelEngine;
 using UnityEngine;
@@ -6,20 +5,8 @@ using Xunit;
 
 namespace PixelEngine.Tests
 {
-    public class DataFileTests : IDisposable
+    public class DataFileTests : SaveFolderTest
     {
-        readonly string folder = Directory.CreateTempSubdirectory("save").FullName;
-
-        public DataFileTests()
-        {
-            Application.persistentDataPath = folder;
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         public class LevelRecord
         {
             [DataFileElement(Order = 3, FieldLength = 6)]

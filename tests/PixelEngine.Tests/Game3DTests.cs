@@ -79,14 +79,9 @@ namespace PixelEngine.Tests
             game.PlaySound("Static", new Vector3(1, 2, 3));
             PixSoundInstance hum = game.StartSound("Static", new Vector3(-50, 0, 0), true);
             PixSoundInstance far = game.StartSound("Static", new Vector3(50, 0, 20), false);
-            Assert.True(hum.IsPlaying && Native(hum).IsLooped);
+            Assert.True(hum.IsPlaying && SoundTests.Native(hum).IsLooped);
             Assert.NotEqual(SourcePosition(hum), SourcePosition(far));
             hum.Stop();
-        }
-
-        static SoundEffectInstance Native(PixSoundInstance sound)
-        {
-            return (SoundEffectInstance)typeof(PixSoundInstance).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
         }
 
         delegate void GetSource3f(int source, int param, out float x, out float y, out float z);
@@ -96,7 +91,7 @@ namespace PixelEngine.Tests
         /// </summary>
         static Vector3 SourcePosition(PixSoundInstance sound)
         {
-            int source = (int)typeof(SoundEffectInstance).GetField("SourceId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Native(sound));
+            int source = (int)typeof(SoundEffectInstance).GetField("SourceId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundTests.Native(sound));
             var library = (System.IntPtr)typeof(SoundEffectInstance).Assembly.GetType("MonoGame.OpenAL.AL").GetField("NativeLibrary", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var getSource3f = Marshal.GetDelegateForFunctionPointer<GetSource3f>(NativeLibrary.GetExport(library, "alGetSource3f"));
             getSource3f(source, 0x1004, out float x, out float y, out float z);

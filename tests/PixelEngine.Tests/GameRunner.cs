@@ -13,6 +13,26 @@ namespace PixelEngine.Tests
     /// Plays Unity's part for a test: a GameObject with a UnityHost runs the game, and each Frame
     /// is one Update of the host after the engine's start of a frame.
     /// </summary>
+    /// <summary>
+    /// Gives each test of a class an empty folder of its own as Application.persistentDataPath.
+    /// </summary>
+    public abstract class SaveFolderTest : System.IDisposable
+    {
+        readonly string savedDataPath = Application.persistentDataPath;
+        protected readonly string folder = System.IO.Directory.CreateTempSubdirectory("save").FullName;
+
+        protected SaveFolderTest()
+        {
+            Application.persistentDataPath = folder;
+        }
+
+        public void Dispose()
+        {
+            Application.persistentDataPath = savedDataPath;
+            System.IO.Directory.Delete(folder, true);
+        }
+    }
+
     static class GameRunner
     {
         /// <summary>

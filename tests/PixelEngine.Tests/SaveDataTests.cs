@@ -7,22 +7,13 @@ using Xunit;
 
 namespace PixelEngine.Tests
 {
-    public class SaveDataTests : IDisposable
+    public class SaveDataTests : SaveFolderTest
     {
-        readonly string savedDataPath = Application.persistentDataPath;
-        readonly string folder = Directory.CreateTempSubdirectory("save").FullName;
         readonly PixGame2D game = new PixGame2D(320, 180);
 
         public SaveDataTests()
         {
-            Application.persistentDataPath = folder;
             GameRunner.Start(game);
-        }
-
-        public void Dispose()
-        {
-            Application.persistentDataPath = savedDataPath;
-            Directory.Delete(folder, true);
         }
 
         [Fact]

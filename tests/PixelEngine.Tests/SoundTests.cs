@@ -19,7 +19,7 @@ namespace PixelEngine.Tests
         /// <summary>
         /// The MonoGame instance that sound wraps; the engine keeps it internal.
         /// </summary>
-        static SoundEffectInstance Native(PixSoundInstance sound)
+        internal static SoundEffectInstance Native(PixSoundInstance sound)
         {
             return (SoundEffectInstance)typeof(PixSoundInstance).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
         }
