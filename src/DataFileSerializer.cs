@@ -22,11 +22,15 @@ namespace PixelEngine
 			FileStream fs = File.Create(filename);
 			BinaryWriter bw = new BinaryWriter(fs);
 
-			// Closing the writer also closes the file stream; if Serialize throws, neither is
-			// closed.
-			Serialize(obj, bw);
-
-			bw.Close();
+			// Closing the writer also closes the file stream, even if Serialize throws.
+			try
+			{
+				Serialize(obj, bw);
+			}
+			finally
+			{
+				bw.Close();
+			}
 		}
 
 		public void Serialize(object obj, BinaryWriter bw)
@@ -52,10 +56,9 @@ namespace PixelEngine
 						break;
 					case "System.String":
 						String StringValue = (String)element.PropertyInfo.GetValue(obj, null);
-						// Writes exactly FieldLength chars from the string; the string must be at
-						// least FieldLength chars long or ToCharArray's slice is out of range, and
-						// a null value throws.
-						bw.Write(StringValue.ToCharArray( ), 0, element.Attribute.FieldLength);
+						// Writes exactly FieldLength chars from the string, padded with spaces
+						// when shorter; a null value throws.
+						bw.Write(StringValue.PadRight(element.Attribute.FieldLength).ToCharArray( ), 0, element.Attribute.FieldLength);
 						break;
 				}
 			}
@@ -66,9 +69,14 @@ namespace PixelEngine
 			FileStream fs = File.OpenRead(filename);
 			BinaryReader br = new BinaryReader(fs);
 
-			object ret = Deserialize(objectType, br);
-			br.Close();
-			return ret;
+			try
+			{
+				return Deserialize(objectType, br);
+			}
+			finally
+			{
+				br.Close();
+			}
 		}
 
 		public object Deserialize(Type objectType, BinaryReader br)
@@ -103,8 +111,8 @@ namespace PixelEngine
 		}
 
 		/// <summary>
-		/// Every public property gets an entry, with or without the attribute; one without it keeps
-		/// a null Attribute.
+		/// Every public property with the attribute gets an entry; one without it is not part of
+		/// the record.
 		/// </summary>
 		private List<DataFileElementStructure> GetElementStructure(Type type)
 		{
@@ -120,13 +128,13 @@ namespace PixelEngine
 
 				object[] attributes = p.GetCustomAttributes(typeof(DataFileElementAttribute), true);
 				if(attributes.Length > 0)
+				{
 					element.Attribute = (DataFileElementAttribute)attributes[0];
-
-				ret.Add(element);
+					ret.Add(element);
+				}
 			}
 
-			// Sort calls CompareTo, which reads Attribute.Order, so a public property without
-			// DataFileElementAttribute makes the sort throw.
+			// Sort calls CompareTo, which reads Attribute.Order.
 			ret.Sort();
 			typeStructures[type] = ret;
 			return ret;

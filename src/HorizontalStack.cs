@@ -20,9 +20,8 @@ namespace PixelEngine {
 
 				width += eWidth;
 
-				// The spacing test uses the list index, so when the last child is hidden, trailing
-				// spacing is still added after the last visible one.
-				if (i < children.Count - 1) {
+				// Spacing goes only between visible children, so none follows the last one shown.
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0) {
 					width += ChildSpacing;
 				}
 			}
@@ -40,7 +39,7 @@ namespace PixelEngine {
 				element.GetSize(out eWidth, out eHeight);
 				fullWidth += eWidth;
 
-				if (i < children.Count - 1) {
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0) {
 					fullWidth += ChildSpacing;
 				}
 
@@ -70,7 +69,7 @@ namespace PixelEngine {
 					offsetAccumulate += eWidth;
 				}
 
-				if (i < children.Count - 1) {
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0) {
 					offsetAccumulate += ChildSpacing;
 				}
 			}

@@ -120,7 +120,8 @@ namespace PixelEngine
 			if (inputManager.WasPressed("MenuRight"))
 			{
 				// Moving right runs off the end of a row into the next row's first item, wrapping
-				// to the first row, and skips hidden items.
+				// to the first row, and skips empty rows and hidden items, back to the old item
+				// at most.
 				do
 				{
 					selectedRowIndex++;
@@ -133,7 +134,7 @@ namespace PixelEngine
 						}
 						selectedRowIndex = 0;
 					}
-				} while(!SelectedItem.Visible);
+				} while((SelectedItem == null || !SelectedItem.Visible) && SelectedItem != oldElement);
 				moveMade = true;
 			}
 			
@@ -153,7 +154,7 @@ namespace PixelEngine
 						}
 						selectedRowIndex = SelectedRow.Children.Count - 1;
 					}
-				} while(!SelectedItem.Visible);
+				} while((SelectedItem == null || !SelectedItem.Visible) && SelectedItem != oldElement);
 				moveMade = true;
 			}
 

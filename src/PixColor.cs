@@ -63,8 +63,9 @@ namespace PixelEngine
         /// <returns>c1 * c2</returns>
         public static PixColor operator *(PixColor c1, PixColor c2)
         {
-            // Integer division by 256 is used instead of float math with a clamping cast.
-            return new PixColor(c1.R * c2.R / 256, c1.G * c2.G / 256, c1.B * c2.B / 256, c1.A * c2.A / 256);
+            // Integer division by 255 is used instead of float math with a clamping cast, so
+            // white leaves a colour as it is.
+            return new PixColor(c1.R * c2.R / 255, c1.G * c2.G / 255, c1.B * c2.B / 255, c1.A * c2.A / 255);
         }
 
         /// <summary>

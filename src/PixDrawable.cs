@@ -40,14 +40,13 @@ namespace PixelEngine
             get { return image; }
             set
             {
-                // The old size is the unscaled image size, while the compare below uses the scaled
-                // one, so any scale other than 1 resets the source rectangle.
+                // The old size is the scaled image size, as in the compare below.
                 float oldWidth = 0, oldHeight = 0;
 
                 if (image != null)
                 {
-                    oldWidth = image.Width;
-                    oldHeight = image.Height;
+                    oldWidth = image.Width * scale;
+                    oldHeight = image.Height * scale;
                 }
 
                 image = value;
@@ -63,11 +62,16 @@ namespace PixelEngine
                 }
 
                 // A new size drops the source rectangle, because its cell may not exist in the new
-                // image.
+                // image; a kept one keeps the size of its cell.
                 if (oldWidth != width || oldHeight != height)
                 {
                     this.srcRectangle = Rectangle.Empty;
                     HaveSrcRectangle = false;
+                }
+                else if (HaveSrcRectangle)
+                {
+                    width = srcRectangle.Width * scale;
+                    height = srcRectangle.Height * scale;
                 }
             }
         }
@@ -81,10 +85,17 @@ namespace PixelEngine
             {
                 float oldScale = scale;
                 scale = value;
-                if (image != null)
+                if (image != null && oldScale == 0)
+                {
+                    // A scale of 0 left no size to rescale, so it is taken again from the source
+                    // rectangle or the image.
+                    width = (HaveSrcRectangle ? srcRectangle.Width : image.Width) * scale;
+                    height = (HaveSrcRectangle ? srcRectangle.Height : image.Height) * scale;
+                }
+                else if (image != null)
                 {
                     // Rescales the current size by the ratio, which keeps any source rectangle
-                    // size. A previous scale of 0 gives infinities or NaN.
+                    // size.
                     float scaleRatio = (scale / oldScale);
                     width *= scaleRatio;
                     height *= scaleRatio;
@@ -142,9 +153,13 @@ namespace PixelEngine
 
         public void ClearSrcRectangle()
         {
-            // The stored rectangle and the size stay as they are. Only drawing switches back to
-            // the full image.
+            // The stored rectangle stays; drawing and the size switch back to the full image.
             HaveSrcRectangle = false;
+            if (image != null)
+            {
+                width = image.Width * scale;
+                height = image.Height * scale;
+            }
         }
 
         public void SetImageWithoutResizing(PixImage image)

@@ -187,11 +187,11 @@ namespace PixelEngine
                     // The edge marks the right side of the glyph.
                     glyphs[i].Width = offset - glyphs[i].X;
 
-                    for (; IsEdge(data, offset, y); offset++)
+                    for (; offset == width || IsEdge(data, offset, y); offset++)
                     {
-                        // A row ends when the border run reaches the image width. Scanning then
-                        // resumes at the start of the next glyph row, rowHeight plus padding
-                        // lower.
+                        // A row ends when the border run reaches the image width, before any pixel
+                        // past it is read. Scanning then resumes at the start of the next glyph
+                        // row, rowHeight plus padding lower.
                         if (offset == width)
                         {
                             // We're at the end - just wrap everything up.

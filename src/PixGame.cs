@@ -740,26 +740,27 @@ namespace PixelEngine
 			return fonts[fontName];
 		}
 
-		Dictionary<int, PixFont> loadedFonts = new Dictionary<int, PixFont>();
+		Dictionary<string, PixFont> loadedFonts = new Dictionary<string, PixFont>();
 
 		public int AddScaledFont(string name, string baseName, float sizeMultiplier)
 		{
 			// Picks the font size step from the pixel scale. Example: PixelScale 3 with multiplier
-			// 1.5 gives scale 4 and image "<baseName>-4". The result is cached by that integer, so
-			// different base names with the same scale share the first font loaded.
+			// 1.5 gives scale 4 and image "<baseName>-4". The result is cached by that image name,
+			// so each base name and scale loads its font once.
 			int scale = (int)Math.Floor(PixelScale * sizeMultiplier);
-			if (loadedFonts.ContainsKey(scale))
+			string imageName = baseName + "-" + scale;
+			if (loadedFonts.ContainsKey(imageName))
 			{
-				AddFont(name, loadedFonts[scale]);
+				AddFont(name, loadedFonts[imageName]);
 				return scale;
 			}
-			PixFont font = AddFont(name, GetImage(baseName + "-" + scale));
+			PixFont font = AddFont(name, GetImage(imageName));
 			// Negative spacing equal to the scale tightens glyph and line gaps by one scaled
 			// pixel.
 			font.Spacing = -scale;
 			font.LineSpacing = -scale;
 			font.EmptyLinePercent = 0.5f;
-			loadedFonts[scale] = font;
+			loadedFonts[imageName] = font;
 			return scale;
 		}
 

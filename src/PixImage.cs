@@ -169,14 +169,14 @@ namespace PixelEngine
 		public void SetUnityColorData(Color[] data) {
 			// These setters write the array to the texture unchanged, so rows must be in Unity's
 			// bottom-up order; stored data from CacheData is not updated.
-			texture.SetPixels(data);
-			texture.Apply ();
+			Texture.SetPixels(data);
+			Texture.Apply ();
 		}
 
 		public void SetData (Color32[] data)
 		{
-			texture.SetPixels32 (data);
-			texture.Apply (); 
+			Texture.SetPixels32 (data);
+			Texture.Apply (); 
 		}
 
 		public void SetData (PixColor[] data)
@@ -190,8 +190,8 @@ namespace PixelEngine
 					colorData [i + j * Width] = new Color (data [pos].R / 255.0f, data [pos].G / 255.0f, data [pos].B / 255.0f, data [pos].A / 255.0f);
 				}
 			}
-			texture.SetPixels32 (colorData);
-			texture.Apply (); 
+			Texture.SetPixels32 (colorData);
+			Texture.Apply (); 
 		}
 
 		/// <summary>

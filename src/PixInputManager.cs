@@ -527,7 +527,8 @@ namespace PixelEngine
                 // 40 px move over 4 frames of 0.016 s gives 40/0.064 = 625 px/s.
                 if (status.NumSamples % 4 == 0 || (pixTouch.TouchState == EPixTouchState.Released && status.NumSamples < 4))
                 {
-                    if (pixTouch.Position != status.PositionOfLastVelocitySample)
+                    // A move with no time since the last sample has no speed to measure.
+                    if (pixTouch.Position != status.PositionOfLastVelocitySample && status.SecondsSinceLastVelocitySample > 0f)
                     {
                         status.Velocity = (pixTouch.Position - status.PositionOfLastVelocitySample) / status.SecondsSinceLastVelocitySample;
                     }

@@ -49,11 +49,11 @@ namespace PixelEngine
             if (Duration > 0f && elapsed >= Duration)
                 return false;
 
-            if (Type.Frames != null)
+            if (Type.Frames != null && Duration > 0f)
             {
                 // The frame index scales with progress through Duration. Example: 0.5 s into 1 s
                 // with 8 frames gives frame 4. Because of the check above, this is always below
-                // Frames.Length when Duration is positive.
+                // Frames.Length. A particle with no Duration stays on its first frame.
                 currentFrame = (int)Math.Floor(elapsed / Duration * Type.Frames.Length);
             }
 

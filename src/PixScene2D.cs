@@ -76,8 +76,9 @@ namespace PixelEngine
 				// Starts at 0, so objects with negative priority are never returned.
 				if (obj.CollisionPriority < highestCollisionPriority) continue;
 
-				// Tests with the objects' own masks; the mask argument is not used here.
-				if (PixelCollision.CheckCollision(entity, obj))
+				// With its own mask, which may be none, the entity is tested as it stands; another
+				// mask is tested against each object's.
+				if (mask == entity.Mask ? PixelCollision.CheckCollision(entity, obj) : PixelCollision.CheckCollision(entity, mask, obj, obj.Mask))
 				{
 					distance = Math.Abs(entity.MidX - obj.MidX);
 					if (distance < minDistance)

@@ -102,6 +102,7 @@ namespace PixelEngine
         {
             textToWrap = text;
             WrapText(wrapWidth);
+            textToWrap = null;
         }
 
         private void WrapText()
@@ -213,6 +214,7 @@ namespace PixelEngine
             // A fixed SizeToText measurement always takes precedence over the real text.
             if (SizeToText != null)
             {
+              Font.MeasureString(new StringBuilder(SizeToText), out textWidth, out textHeight);
               return;
             }
 

@@ -230,11 +230,12 @@ namespace PixelEngine
 
 		public void RemoveFirst()
 		{
-			if (currentCount == 0)
-				return;
-
 			lock (lockObject)
 			{
+				// Checked under the lock, so two removals cannot both take the one node.
+				if (currentCount == 0)
+					return;
+
 				nodePool.ReleaseObject(first);
 				if (last == first)
 				{
@@ -251,11 +252,12 @@ namespace PixelEngine
 
 		public void RemoveLast()
 		{
-			if (currentCount == 0)
-				return;
-
 			lock (lockObject)
 			{
+				// Checked under the lock, so two removals cannot both take the one node.
+				if (currentCount == 0)
+					return;
+
 				nodePool.ReleaseObject(last);
 				if (last == first)
 				{

@@ -30,12 +30,13 @@ namespace PixelEngine
 
 				if (inputManager.WasClicked("MenuNext"))
 				{
-					// Keeps stepping until a visible child is reached, skipping hidden entries.
+					// Keeps stepping until a visible child is reached, skipping hidden entries; with
+					// none visible it steps once.
 					do
 					{
 						SelectIndex(selectedIndex+1);
 					}
-					while (!Children[selectedIndex].Visible);
+					while (!Children[selectedIndex].Visible && Children.Exists(child => child.Visible));
 				}
 
 				if (inputManager.WasClicked("MenuPrevious"))
@@ -44,7 +45,7 @@ namespace PixelEngine
 					{
 						SelectIndex(selectedIndex-1);
 					}
-					while (!Children[selectedIndex].Visible);
+					while (!Children[selectedIndex].Visible && Children.Exists(child => child.Visible));
 				}
 			}
 		}

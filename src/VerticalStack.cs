@@ -22,9 +22,8 @@ namespace PixelEngine
 				if (cwidth > width)
 					width = cwidth;
 				height += cheight;
-				// Spacing is decided by list position, so a hidden last child still leaves spacing
-				// after the visible one before it.
-				if (i < children.Count - 1)
+				// Spacing goes only between visible children, so none follows the last one shown.
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0)
 				{
 					height += ChildSpacing;
 				}
@@ -45,7 +44,7 @@ namespace PixelEngine
 				float cwidth, cheight;
 				element.GetSize(out cwidth, out cheight);
 				allChildHeight += cheight;
-				if (i < children.Count - 1)
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0)
 				{
 					allChildHeight += ChildSpacing;
 				}
@@ -92,7 +91,7 @@ namespace PixelEngine
 					nextY += cheight;
 				}
 				
-				if (i < children.Count - 1)
+				if (children.FindIndex(i + 1, child => child.Visible) >= 0)
 				{
 					nextY += ChildSpacing;
 				}

@@ -117,7 +117,9 @@ namespace PixelEngine.Tests
                 scene.RegisterForCollisions(obj);
 
             Assert.Same(farHigh, scene.CheckCollision(player, "all"));
-            Assert.Null(scene.CheckCollision(player, new PixMask(Solid(10, 10, (x, y) => false)), "all"));
+            var empty = new PixMask(Solid(10, 10, (x, y) => false));
+            Assert.Null(scene.CheckCollision(player, empty, "all"));
+            Assert.Null(scene.CheckClosestCollision(player, empty, "all"));
             Assert.Same(farHigh, scene.CheckClosestCollision(player, "all"));
             scene.UnregisterForCollisions(farHigh);
             Assert.Same(farLow, scene.CheckCollision(player, "all"));

@@ -20,6 +20,8 @@ namespace PixelEngine.Tests
 
             [DataFileElement(Order = 4)]
             public float Speed { get; set; }
+
+            public int Lives { get; set; }
         }
 
         [Fact]
@@ -58,12 +60,13 @@ namespace PixelEngine.Tests
             var serializer = new DataFileSerializer();
             try
             {
-                serializer.Serialize(new LevelRecord { Name = "Dungeon", Score = 0x01020304, Stage = 0x0506, Speed = 3 }, path);
+                serializer.Serialize(new LevelRecord { Name = "Dungeon", Score = 0x01020304, Stage = 0x0506, Speed = 3, Lives = 2 }, path);
 
-                // Score, Stage, then six chars of Name; the float is neither written nor read.
+                // Score, Stage, then six chars of Name; the float and the property with no
+                // attribute are neither written nor read.
                 Assert.Equal(new byte[] { 4, 3, 2, 1, 6, 5, (byte)'D', (byte)'u', (byte)'n', (byte)'g', (byte)'e', (byte)'o' }, File.ReadAllBytes(path));
                 var back = (LevelRecord)serializer.Deserialize(typeof(LevelRecord), path);
-                Assert.Equal(("Dungeo", 0x01020304, (ushort)0x0506, 0f), (back.Name, back.Score, back.Stage, back.Speed));
+                Assert.Equal(("Dungeo", 0x01020304, (ushort)0x0506, 0f, 0), (back.Name, back.Score, back.Stage, back.Speed, back.Lives));
             }
             finally
             {

@@ -61,6 +61,10 @@ namespace PixelEngine.Tests
             // The second line starts a row (10) and the line spacing (3) lower.
             Assert.Equal((0f, 167f), (mesh.Vertices[5 * 4 + 3].x, mesh.Vertices[5 * 4 + 3].y));
             Assert.Equal(new Color32(255, 255, 255, 255), mesh.Colors[0]);
+            // A width given to the wrap outlasts the draw.
+            block.SetWrappedText("AB AB AB", 8);
+            GameRunner.Frame(host);
+            Assert.Equal("AB\nAB\nAB", block.Text);
         }
 
         [Fact]
@@ -73,6 +77,12 @@ namespace PixelEngine.Tests
             Assert.Equal((10, 10f, 3f), (font.RowHeight, font.TextHeight, font.LineSpacing));
             // Given as colour data, the same font finds the same cells.
             Assert.Equal(cells, new PixFont(data, FontWidth, FontHeight).Glyphs);
+            // So does the font at the left of a wider atlas, whose rows end at its own width.
+            var atlas = new PixColor[FontWidth * 2 * FontHeight];
+            for (int y = 0; y < FontHeight; y++)
+                Array.Copy(data, y * FontWidth, atlas, y * FontWidth * 2, FontWidth);
+            var region = new PixImage(PixImage.FromColorData(atlas, FontWidth * 2, FontHeight)) { Width = FontWidth, Height = FontHeight };
+            Assert.Equal(cells, new PixFont(region).Glyphs);
         }
 
         [Fact]
@@ -86,6 +96,21 @@ namespace PixelEngine.Tests
             // Characters with no cell of their own use the bottom-right cell of the 208x24 image.
             Assert.Equal(new Rectangle(200, 16, 8, 8), font.GetGlyph(' '));
             Assert.Equal((8, 0f), (font.RowHeight, font.LineSpacing));
+        }
+
+        [Fact]
+        public void ScaledFontsShareOneFontOnlyForTheSameImage()
+        {
+            var game = new PixGame2D(320, 180);
+            GameRunner.Start(game);
+            // A 2D game's pixel scale of 6 at half size takes the "-3" images.
+            game.AddImage("Big-3", MagentaFont(out _));
+            game.AddImage("Grid-3", PixImageGen.CreateGridImage(8, 26, 3, PixColor.White, PixColor.Black));
+            Assert.Equal(3, game.AddScaledFont("Title", "Big", 0.5f));
+            game.AddScaledFont("Body", "Grid", 0.5f);
+            game.AddScaledFont("Heading", "Big", 0.5f);
+            Assert.Same(game.GetImage("Grid-3"), game.GetFont("Body").FontImage);
+            Assert.Same(game.GetFont("Title"), game.GetFont("Heading"));
         }
 
         [Fact]

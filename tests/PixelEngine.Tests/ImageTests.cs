@@ -74,6 +74,10 @@ namespace PixelEngine.Tests
             Assert.Equal(new PixColor[6], image.GetData(true));
             image.FreeData();
             Assert.Equal(new PixColor[6], image.GetData());
+            // An image made from this one writes the texture they share.
+            Color32[] reds = Array.ConvertAll(data, c => Native(Red));
+            new PixImage(image).SetData(reds);
+            Assert.Equal(reds, image.Texture.GetPixels32());
         }
 
         [Fact]
@@ -82,8 +86,8 @@ namespace PixelEngine.Tests
             var c = new PixColor(200, 100, 50, 128);
             Assert.Equal(new PixColor(100, 50, 25, 128), c * 0.5f);
             Assert.Equal(new PixColor(100, 50, 25, 128), PixColor.FromNonPremultiplied(c));
-            // Channels multiply over 256, so white times a colour loses one step.
-            Assert.Equal(new PixColor(199, 99, 49, 127), c * PixColor.White);
+            // Channels multiply over 255, so white leaves a colour as it is.
+            Assert.Equal(c, c * PixColor.White);
             Assert.Equal(new PixColor(127, 127, 127, 127), PixColor.Lerp(PixColor.Transparent, PixColor.White, 0.5f));
         }
 

@@ -114,6 +114,10 @@ namespace PixelEngine.Tests
             Tap(host, 190, 96);
             Assert.Equal(1, menu.SelectedIndex);
             Assert.Equal("M", size.ValueText.Text);
+            // With every row hidden, a step moves once and stops.
+            menu.Children.ForEach(row => row.Visible = false);
+            GameRunner.Key(host, KeyCode.DownArrow);
+            Assert.Equal(2, menu.SelectedIndex);
         }
 
         private GameMenuItem Item(string name)

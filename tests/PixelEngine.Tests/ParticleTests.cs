@@ -87,6 +87,12 @@ namespace PixelEngine.Tests
 
                 GameRunner.Frame(host, spark.Duration / 2);
                 Assert.Equal(new[] { "40 10 8 0 0 255 255" }, DrawnQuads());
+
+                // With no Duration a particle never ends and stays on its first frame.
+                system.AddParticleType("Glow", new PixParticleType { Frames = new[] { 5, 0 } });
+                system.Emit("Glow", 70, 10, 0.5f, PixColor.Green);
+                GameRunner.Frame(host, 1);
+                Assert.Equal(new[] { "40 10 8 0 0 255 255", "70 10 8 0 255 0 255" }, DrawnQuads().OrderBy(q => q));
             });
         }
 

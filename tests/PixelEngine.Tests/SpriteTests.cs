@@ -210,5 +210,20 @@ namespace PixelEngine.Tests
             Assert.Equal(new Vector3(320, 0, 0), Graphics.Drawn[1].Vertices[0]);
             Assert.Equal(new Color32(255, 0, 0, 255), Graphics.Drawn[1].Colors[0]);
         }
+
+        [Fact]
+        public void DrawableSizeIsItsCellOrImageTimesItsScale()
+        {
+            Start(new DrawingState());
+            var sprite = new PixDrawable(Image()) { Scale = 2, SrcRectangle = new Rectangle(0, 0, 4, 2) };
+            // An image of the same size keeps the cell; from a scale of 0 the size is found again.
+            sprite.Image = Image();
+            Assert.Equal((true, 8f), (sprite.HaveSrcRectangle, sprite.Width));
+            sprite.Scale = 0;
+            sprite.Scale = 3;
+            Assert.Equal((12f, 6f), (sprite.Width, sprite.Height));
+            sprite.ClearSrcRectangle();
+            Assert.Equal((24f, 12f), (sprite.Width, sprite.Height));
+        }
     }
 }

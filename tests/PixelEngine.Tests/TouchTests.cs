@@ -138,14 +138,18 @@ namespace PixelEngine.Tests
             // Released on the frame after the press, it still has a speed: 50 units in 1/32 s.
             Touch(host, Finger(1, TouchPhase.Began, 10, 100));
             Touch(host, Finger(1, TouchPhase.Ended, 60, 100));
+            // Released with no time gone by, it has no speed to measure.
+            Touch(host, Finger(2, TouchPhase.Began, 10, 150));
+            GameRunner.Frame(host, 0, () => Input.SetTouches(Finger(2, TouchPhase.Ended, 60, 150)));
 
-            Assert.Equal(Enumerable.Repeat(EPixGestureType.Drag, 4).Concat(new[] { EPixGestureType.Flick, EPixGestureType.Flick }),
+            Assert.Equal(Enumerable.Repeat(EPixGestureType.Drag, 4).Concat(Enumerable.Repeat(EPixGestureType.Flick, 3)),
                 log.Gestures.Select(g => g.GestureType));
             Assert.All(log.Gestures.Take(4), g => Assert.Equal(new XnaVector2(10, 0), g.Delta));
             Assert.Equal(new XnaVector2(30, 50), log.Gestures[1].Position);
             Assert.Equal(new XnaVector2(10, 50), log.Gestures[4].Position);
             Assert.Equal(new XnaVector2(320, 0), log.Gestures[4].Delta);
             Assert.Equal(new XnaVector2(1600, 0), log.Gestures[5].Delta);
+            Assert.Equal(XnaVector2.Zero, log.Gestures[6].Delta);
         }
 
         [Fact]
