@@ -70,8 +70,7 @@ namespace PixelEngine
                 }
                 else if (HaveSrcRectangle)
                 {
-                    width = srcRectangle.Width * scale;
-                    height = srcRectangle.Height * scale;
+                    ResizeToSource();
                 }
             }
         }
@@ -89,8 +88,7 @@ namespace PixelEngine
                 {
                     // A scale of 0 left no size to rescale, so it is taken again from the source
                     // rectangle or the image.
-                    width = (HaveSrcRectangle ? srcRectangle.Width : image.Width) * scale;
-                    height = (HaveSrcRectangle ? srcRectangle.Height : image.Height) * scale;
+                    ResizeToSource();
                 }
                 else if (image != null)
                 {
@@ -157,9 +155,17 @@ namespace PixelEngine
             HaveSrcRectangle = false;
             if (image != null)
             {
-                width = image.Width * scale;
-                height = image.Height * scale;
+                ResizeToSource();
             }
+        }
+
+        /// <summary>
+        /// Sets the size to the source rectangle, or without one the image, times scale.
+        /// </summary>
+        private void ResizeToSource()
+        {
+            width = (HaveSrcRectangle ? srcRectangle.Width : image.Width) * scale;
+            height = (HaveSrcRectangle ? srcRectangle.Height : image.Height) * scale;
         }
 
         public void SetImageWithoutResizing(PixImage image)

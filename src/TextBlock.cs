@@ -38,13 +38,7 @@ namespace PixelEngine
             get { return sizeToText; }
             // Clearing it goes back to measuring the real text. Setting it measures that string
             // with the current font.
-            set { sizeToText = value; 
-            if (value == null) {
-                CalculateTextSize();
-                } else {
-                  Font.MeasureString(new StringBuilder(SizeToText), out textWidth, out textHeight);
-                }
-            }
+            set { sizeToText = value; CalculateTextSize(); }
         }
 
         protected PixColor baseColor;
